@@ -1,0 +1,52 @@
+using UnityEngine;
+
+/// <summary>
+/// Fades targetObj while the player is inside this trigger and restores full opacity on exit.
+/// </summary>
+public class ChangeTransparency : MonoBehaviour
+{
+     public GameObject targetObj;
+     private Renderer targetMat;
+     private Color defaultColour;
+     private GameObject player;
+
+
+     private bool collide;
+     private void Start()
+     {
+          player = GameObject.FindGameObjectWithTag("Player");
+          targetMat = targetObj.GetComponent<Renderer>();
+          // Reading .material gives this renderer its own material instance, so the fade affects
+          // only targetObj.
+          defaultColour = targetMat.material.color;
+     }
+
+     // Update is called once per frame
+     void Update()
+     {
+          if(collide)
+          {
+               float val, A = 1, B = 0.3f, time = 100;
+
+               // Lerp clamps t to 1, so a t of 100 always yields B: alpha 0.3.
+               val = Mathf.Lerp(A, B, time);
+
+               targetMat.material.color = new Color(defaultColour.r, defaultColour.g, defaultColour.b, val);
+          }
+     }
+
+     private void OnTriggerEnter(Collider other)
+     {
+          if (other.gameObject == player)
+          {
+               collide = true;
+          }
+     }
+     private void OnTriggerExit(Collider other)
+     {
+          // Any collider leaving the trigger restores alpha 1 and clears the flag.
+          targetMat.material.color = new Color(defaultColour.r, defaultColour.g, defaultColour.b, 1);
+
+          collide = false;
+     }
+}
