@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.GameManagement;
-using UnityEngine.Serialization;
 
 /// <summary>
 /// Pressure button: lights up while the player in cube shape, or a dead enemy corpse when allowed,

@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using UnityEngine.AI;
-using TMPro;
 
 /// <summary>
 /// State machine for one cube enemy, run from Update. Nothing but the run-speed ramp happens until
