@@ -574,6 +574,7 @@ public class MorphTutorial : MorphShape
             if (spritePrompter.PlayerEscapedSighting())
             {
                 Debug.Log("TUTORIAL FINISHED!!");
+                SaveManager.instance.SaveProperty(SaveManager.Completed_MorphTutorial, true);
 
                 PlayerCameraRig.instance.lockForMorphTutorial = false;
                 PlayerManager.instance.playerHasControl = true;
