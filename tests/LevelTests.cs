@@ -1,0 +1,254 @@
+using System;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using S = CubeEnemyAIRevised.states;
+
+// Levels 3 to 5: the glow pillar, the bridge, the boss, its crown and the ending cinematic.
+public class LevelTests
+{
+	// Runs frames until the condition holds; false when it never does within max frames.
+	static bool Until(Func<bool> condition, int max)
+	{
+		for (int i = 0; i < max; i++)
+		{
+			if (condition()) return true;
+			Play.Frames(1);
+		}
+		return condition();
+	}
+
+	static bool Saved(string key) => SaveManager.instance.LoadSavePropertyValue(key);
+
+	static void PressPillarButton()
+	{
+		Play.Level(3);
+		Play.Frames(45, KeyCode.W);
+		Play.Frames(60, KeyCode.Mouse0);
+	}
+
+	// From the start on the boss buttons: land the boss as a cube, then roll into its back.
+	static BossGroundScript BeatBoss()
+	{
+		var boss = Play.Get<BossGroundScript>("Boss");
+		Play.Frames(40, KeyCode.Mouse0);
+		Play.Frames(30);
+		Play.Frames(20, KeyCode.W);
+		Assert.True(Until(() => boss.cubeDead, 120));
+		return boss;
+	}
+
+	[Fact]
+	public void J08_PillarButtonPlaysTheCinematicLightsThePillarAndSaves()
+	{
+		PressPillarButton();
+		var cinematic = Play.Get<CinematicMoment>("Pillar Cinematic");
+		var guard = Play.Get<CubeEnemyAIRevised>("Guard");
+		Assert.True(Until(() => cinematic.ReachedTarget, 300));
+		Assert.False(guard.enabled);
+		Assert.False(PlayerManager.instance.playerHasControl);
+		Assert.True(Until(() => cinematic.cinematicEnded, 300));
+		Assert.Equal("pillar lit", Play.Get<MeshRenderer>("Glow Pillar").sharedMaterial.name);
+		Assert.True(Until(() => Saved("GlowPillar_Section1"), 2));
+		Assert.Equal(6, PlayerPrefs.GetFloat("Checkpoint_3_z"), 0);
+		Assert.True(guard.enabled);
+		Assert.True(PlayerManager.instance.playerHasControl);
+	}
+
+	[Fact]
+	public void J09_BossWatchSpinsSeesThePlayerLocksMorphingAndCallsTheGuards()
+	{
+		Play.Level(4);
+		var watch = Play.Get<BossEnemyAI>("Boss");
+		var guards = new[] { Play.Get<CubeEnemyAIRevised>("Guard Left"), Play.Get<CubeEnemyAIRevised>("Guard Right") };
+		Play.Frames(1);
+		Assert.Equal(S.idle, watch.state);
+		Assert.True(Until(() => watch.state == S.spin, 80));
+		Assert.True(Until(() => watch.state == S.chase, 600));
+		Assert.True(PlayerManager.instance.lockMorphing);
+		Play.Frames(30, KeyCode.Mouse0);
+		Assert.Equal(PlayerManager.PlayerShape.sphere, PlayerManager.instance.shape);
+		Assert.True(Until(() => guards[0].state == S.searching && guards[1].state == S.searching, 150));
+		Assert.NotNull(Play.Get<BossEnemyAI>("Boss"));
+	}
+
+	[Fact]
+	public void J10_GroundBossAlertedByItsProxiSensorFleesAndRoams()
+	{
+		Play.Level(4);
+		var boss = Play.Get<BossGroundScript>("Boss");
+		Play.Frames(40, KeyCode.Mouse0);
+		Assert.True(boss.enabled);
+		Assert.True(boss.proxi.detected);
+		Assert.Equal(S.alert, boss.state);
+		Assert.True(Until(() => boss.state == S.patrol, 200));
+		Assert.Equal(boss.runSpeed, boss.nav.speed);
+		var fled = boss.currentControlPoint;
+		Assert.StartsWith("Boss waypoint", fled.name);
+		Assert.True(Until(() => boss.state == S.idle, 600));
+		Assert.True(Vector3.Distance(boss.transform.position, fled.position) < 0.5f);
+		Assert.True(Until(() => boss.state == S.patrol, 300));
+		Assert.NotEqual(fled, boss.currentControlPoint);
+		Assert.False(Saved(SaveManager.Completed_BossFight));
+	}
+
+	[Fact]
+	public void J11_CrownLeavesTheBeatenBossFloatsToItsButtonAndRidesTheKingElevator()
+	{
+		Play.Level(4);
+		var crown = Play.Find("Boss Crown").transform;
+		Assert.Equal("Boss", crown.parent.name);
+		BeatBoss();
+		Assert.True(Until(() => crown.parent == null, 5));
+		Assert.True(Until(() => Vector3.Distance(crown.position, Play.Find("Crown Midpoint").transform.position) < 0.5f, 200));
+		var button = Play.Find("Crown Button").transform;
+		Assert.True(Until(() => crown.parent == button, 200));
+		Assert.True(Until(() => crown.localPosition.magnitude < 0.01f, 200));
+		var safety = Play.Get<BoxCollider>("Safety Front");
+		var elevator = Play.Get<MovablePlatform>("King Elevator");
+		Assert.False(safety.enabled);
+		Play.Frames(40, KeyCode.D);
+		Play.Frames(30);
+		Assert.True(safety.enabled);
+		Assert.Equal(0, elevator.transform.position.y);
+		Play.Frames(30, KeyCode.Mouse0);
+		Assert.True(elevator.transform.position.y > 0);
+		Assert.True(Until(() => elevator.finishedMoving, 200));
+		Assert.False(safety.enabled);
+		Assert.Equal(button, crown.parent);
+	}
+
+	[Fact]
+	public void J14_EndingCinematicSwapsCamerasFadesMusicMovesThePlayerAndLoadsTheNextLevel()
+	{
+		Play.Level(5);
+		var end = Play.Get<CinematicMoment>("Ending Cinematic").endTrigger;
+		var main = Camera.main;
+		var level5 = Play.Get<AudioSource>("level5 music");
+		var ending = Play.Get<AudioSource>("endmenu music");
+		var shaker = Play.Find("Camera Shaker").transform;
+		Play.Frames(60, KeyCode.W);
+		Assert.True(Until(() => end.cinematicCamera.enabled, 30));
+		Assert.False(main.enabled);
+		Assert.True(Until(() => level5.volume < 0.9f, 30));
+		Assert.True(Until(() => shaker.localRotation != Quaternion.identity, 30));
+		Assert.True(Until(() => PlayerManager.instance.transform.position.z > 7.5f, 60));
+		Assert.True(Until(() => main.enabled, 90));
+		Assert.False(end.cinematicCamera.enabled);
+		Assert.True(Until(() => ending.isPlaying && ending.volume > 0, 30));
+		Assert.Equal(5, SceneManager.GetActiveScene().buildIndex);
+		Assert.True(Until(() => SceneManager.GetActiveScene().buildIndex == 6, 90));
+	}
+
+	[Fact]
+	public void J15_BridgeShakesDissolvesAndDropsItsBlocksWithImpactSounds()
+	{
+		Play.Level(3);
+		var bridge = Play.Get<CinematicMoment>("Bridge Cinematic");
+		var top = Play.Get<MeshRenderer>("Bridge Top");
+		var block = Play.Get<Rigidbody>("Bridge Block 1");
+		Play.Frames(60, KeyCode.A);
+		Assert.True(Until(() => bridge.endTrigger.releaseCameraHijack, 300));
+		Play.Frames(10);
+		Assert.True(Play.Find("Camera Shaker").transform.localPosition.magnitude > 0.001f);
+		Assert.True(PlayerManager.instance.rb.isKinematic);
+		Assert.True(Until(() => top.material.GetFloat("_SliceAmount") > 0.5f, 200));
+		Assert.True(block.isKinematic);
+		Assert.True(Until(() => !top.gameObject.activeSelf, 60));
+		Assert.False(block.isKinematic);
+		Assert.False(PlayerManager.instance.rb.isKinematic);
+		var impact = Play.Get<AudioSource>("Bridge Block 1 impact");
+		Assert.True(Until(() => impact.isPlaying, 120));
+		Assert.True(impact.volume > 1);
+	}
+
+	// Save and checkpoint across a reload: the guard catches the player after the pillar is lit.
+	[Fact]
+	public void LitPillarAndItsCheckpointSurviveADeathReload()
+	{
+		PressPillarButton();
+		var pillar = Play.Find("Glow Pillar");
+		Assert.True(Until(() => Saved("GlowPillar_Section1"), 600));
+		Play.Frames(60, KeyCode.W);
+		Assert.True(Until(() => PlayerManager.instance.playerDeathAnim, 240));
+		Assert.True(Until(() => pillar == null, 200));
+		Play.Frames(2);
+		Assert.True(Vector3.Distance(new Vector3(0, 0.5f, 6), PlayerManager.instance.transform.position) < 0.2f);
+		Assert.Equal("pillar lit", Play.Get<MeshRenderer>("Glow Pillar").sharedMaterial.name);
+		var button = Play.Get<ControlButton>("Pillar Button");
+		Assert.True(button.firstPress);
+		Assert.False(button.enabled);
+		Assert.False(Play.Get<CinematicMoment>("Pillar Cinematic").ReachedTarget);
+	}
+
+	// The boss handover: a sphere on both buttons does nothing, a cube lands the boss.
+	[Fact]
+	public void BossLandsOnlyWhenACubeHoldsBothButtons()
+	{
+		Play.Level(4);
+		var watch = Play.Get<BossEnemyAI>("Boss");
+		var boss = Play.Get<BossGroundScript>("Boss");
+		Play.Frames(30);
+		Assert.False(boss.enabled);
+		Assert.False(boss.nav.enabled);
+		Play.Frames(40, KeyCode.Mouse0);
+		Assert.True(watch == null);
+		Assert.True(boss.enabled);
+		Assert.True(boss.nav.enabled);
+		Assert.Null(Play.Get<BoxCollider>("Boss Feet"));
+		Assert.Equal(typeof(CubeSightRevised), boss.sight.GetType());
+		Assert.Equal(10, boss.sight.range);
+		Assert.Null(Play.Get<BossSight>("Boss"));
+	}
+
+	// The defeat is saved once with a checkpoint; after a reload the landed boss is dead at once and saves nothing.
+	[Fact]
+	public void BossDefeatIsSavedOnceAndTheBeatenBossStaysDead()
+	{
+		Play.Level(4);
+		var boss = BeatBoss();
+		Assert.True(Until(() => Saved(SaveManager.Completed_BossFight), 2));
+		Assert.False(boss.enabled);
+		float z = PlayerPrefs.GetFloat("Checkpoint_4_z");
+		SceneManager.LoadLevelNow(4);
+		Play.Frames(2);
+		Assert.Equal(z, PlayerManager.instance.transform.position.z, 1);
+		boss = Play.Get<BossGroundScript>("Boss");
+		Assert.False(boss.cubeDead);
+		Play.Frames(15, KeyCode.S);
+		Play.Frames(40, KeyCode.Mouse0);
+		Assert.True(z - PlayerManager.instance.transform.position.z > 0.1f);
+		Assert.True(boss.enabled);
+		Assert.True(boss.cubeDead);
+		Assert.False(boss.startScript);
+		Assert.True(Until(() => Play.Find("Boss Crown").transform.parent == null, 5));
+		Assert.Equal(z, PlayerPrefs.GetFloat("Checkpoint_4_z"));
+	}
+
+	// Cinematic order: the bridge waits for the release, the pillar lights only after the camera reached its target.
+	[Fact]
+	public void CinematicStepsWaitForTheirTurn()
+	{
+		PressPillarButton();
+		var cinematic = Play.Get<CinematicMoment>("Pillar Cinematic");
+		var pillar = Play.Get<MeshRenderer>("Glow Pillar");
+		Assert.True(Until(() => cinematic.ReachedTarget, 300));
+		Assert.Equal("pillar dark", pillar.sharedMaterial.name.Replace(" (Instance)", ""));
+		Assert.False(cinematic.endTrigger.releaseCameraHijack);
+		Assert.True(PlayerCameraRig.instance.hijackedForCinematic);
+		Assert.True(Until(() => cinematic.endTrigger.releaseCameraHijack, 300));
+		Assert.Equal("pillar lit", pillar.sharedMaterial.name);
+		Assert.True(Until(() => !PlayerCameraRig.instance.hijackedForCinematic, 2));
+
+		Play.Level(3);
+		var bridge = Play.Get<CinematicMoment>("Bridge Cinematic");
+		Play.Frames(60, KeyCode.A);
+		Assert.True(Until(() => bridge.ReachedTarget, 300));
+		Play.Frames(10);
+		Assert.False(bridge.endTrigger.releaseCameraHijack);
+		Assert.False(PlayerManager.instance.rb.isKinematic);
+		Assert.Equal(0, Play.Get<MeshRenderer>("Bridge Top").material.GetFloat("_SliceAmount"));
+		Assert.True(Until(() => PlayerManager.instance.rb.isKinematic, 120));
+		Assert.True(bridge.endTrigger.releaseCameraHijack);
+	}
+}
