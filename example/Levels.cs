@@ -11,13 +11,13 @@ static class Levels
 		EngineHost.Reset();
 		Random.InitState(1);
 		LayerMask.SetLayerName(Wall, "Wall");
-		SceneManager.RegisterLevel(0, () => Build.Scene(SandboxLevel.Build));
-		SceneManager.RegisterLevel(1, () => Build.Scene(TutorialLevel.Build));
-		SceneManager.RegisterLevel(2, () => Build.Scene(EnemiesLevel.Build));
-		SceneManager.RegisterLevel(3, () => Build.Scene(PillarLevel.Build));
-		SceneManager.RegisterLevel(4, () => Build.Scene(BossLevel.Build));
-		SceneManager.RegisterLevel(5, () => Build.Scene(Level5.Build));
-		SceneManager.RegisterLevel(6, () => Build.Scene(EndMenuLevel.Build));
+		SceneManager.RegisterLevel(0, SandboxLevel.Build);
+		SceneManager.RegisterLevel(1, TutorialLevel.Build);
+		SceneManager.RegisterLevel(2, EnemiesLevel.Build);
+		SceneManager.RegisterLevel(3, PillarLevel.Build);
+		SceneManager.RegisterLevel(4, BossLevel.Build);
+		SceneManager.RegisterLevel(5, Level5.Build);
+		SceneManager.RegisterLevel(6, EndMenuLevel.Build);
 		SceneManager.LoadLevelNow(buildIndex);
 	}
 }

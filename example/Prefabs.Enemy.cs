@@ -8,9 +8,7 @@ static partial class Prefabs
 	public static CubeEnemyAIRevised Enemy(string name, Vector3 position, params Vector3[] waypoints)
 	{
 		if (GameObject.Find("hurt sound") == null) Sound("hurt sound", null);
-		// Built inactive so every field is set before Awake, as scene data is.
 		var root = Make(name, null, position);
-		root.SetActive(false);
 		root.tag = "Cube Enemy";
 		var t = root.transform;
 		var body = root.AddComponent<Rigidbody>();
@@ -86,7 +84,6 @@ static partial class Prefabs
 		Set(anim, "walkingSound", Sound(name + " walk", t));
 		Set(anim, "runningSound", Sound(name + " run", t));
 		Set(corpseHit, "corpseCube", corpse.transform);
-		root.SetActive(true);
 		return ai;
 	}
 }
