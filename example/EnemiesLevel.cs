@@ -30,7 +30,8 @@ static class EnemiesLevel
 		blue.color = Color.blue;
 		Set(lamp.GetComponent<LightChangeByButtonScript>(), "button", button1);
 		Set(lamp.GetComponent<LightChangeByButtonScript>(), "blue", blue);
-		Button("Button2", new Vector3(0, 0.1f, -8.6f), true);
+		// Button2 pulls a corpse to within 0.3 of its centre, which a corpse against the wall already is.
+		Button("Button2", new Vector3(0, 0.1f, -8.75f), true);
 
 		var platform = Box("Platform", null, new Vector3(-9, 0.25f, 0), new Vector3(4, 0.5f, 4));
 		var mover = platform.AddComponent<MovablePlatform>();
@@ -42,9 +43,10 @@ static class EnemiesLevel
 		Set(lift.AddComponent<ElevatorNavMeshController>(), "elevatorBlockerVolumes", new[] {
 			Make("Blocker1", platform.transform, new Vector3(2.5f, 1, 0), typeof(NavMeshObstacle)).GetComponent<NavMeshObstacle>(),
 			Make("Blocker2", platform.transform, new Vector3(-2.5f, 1, 0), typeof(NavMeshObstacle)).GetComponent<NavMeshObstacle>() });
+		// The riders patrol the platform's top, where they walk once it has risen.
 		var left = Quaternion.Euler(0, -90, 0);
-		Prefabs.Enemy("Enemy4", new Vector3(-9, 1, -1)).gameObject.transform.rotation = left;
-		Prefabs.Enemy("Enemy5", new Vector3(-9, 1, 1)).gameObject.transform.rotation = left;
+		Prefabs.Enemy("Enemy4", new Vector3(-9, 1, -1), new Vector3(-10.5f, 4, -1), new Vector3(-7.5f, 4, -1)).gameObject.transform.rotation = left;
+		Prefabs.Enemy("Enemy5", new Vector3(-9, 1, 1), new Vector3(-7.5f, 4, 1), new Vector3(-10.5f, 4, 1)).gameObject.transform.rotation = left;
 	}
 
 	static ControlButton Button(string name, Vector3 position, bool corpses)

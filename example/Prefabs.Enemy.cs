@@ -14,6 +14,7 @@ static partial class Prefabs
 		var body = root.AddComponent<Rigidbody>();
 		body.isKinematic = true;
 		body.useGravity = false;
+		body.drag = 2;   // the floor's friction on a corpse, which the stand-in lacks
 		root.AddComponent<NavMeshAgent>();
 		var ai = root.AddComponent<CubeEnemyAIRevised>();
 		var sight = root.AddComponent<CubeSightRevised>();

@@ -60,6 +60,7 @@ namespace UnityEngine
                 if (current is IEnumerator nested) { stack.Push(nested); continue; }
                 wait = current;
                 yieldFrame = EngineHost.FrameCount;
+                Requeue();
                 if (current is WaitForSeconds w) resumeAt = Time.time + w.seconds;
                 if (current is Coroutine c) { if (c.done) wait = null; else c.waiters.Add(this); }
                 return;
@@ -76,10 +77,17 @@ namespace UnityEngine
             if (finished) foreach (var w in waiters) if (!w.done) w.Step();
         }
 
-        bool Ready(int phase)
+        // Behind every routine that yielded or was passed over before it.
+        void Requeue()
         {
-            if (phase == 1) return wait is WaitForFixedUpdate;
-            if (phase == 2) return wait is WaitForEndOfFrame;
+            all.Remove(this);
+            all.Add(this);
+        }
+
+        int Phase => wait is WaitForFixedUpdate ? 1 : wait is WaitForEndOfFrame ? 2 : 0;
+
+        bool Ready()
+        {
             if (yieldFrame >= EngineHost.FrameCount) return false;
             if (wait == null) return true;
             if (wait is WaitForSeconds) return Time.time >= resumeAt;
@@ -91,11 +99,16 @@ namespace UnityEngine
             return !(wait is Coroutine);
         }
 
-        // phase 0: after Update; 1: after each fixed step; 2: end of frame.
+        // phase 0: after Update; 1: after each fixed step; 2: end of frame. Routines resume in the
+        // order in which they last yielded; one still waiting goes back in line.
         internal static void Resume(int phase)
         {
             foreach (var co in all.ToArray())
-                if (!co.done && co.Ready(phase) && !co.done) co.Step();
+            {
+                if (co.done || co.Phase != phase) continue;
+                if (phase != 0 || co.Ready()) co.Step();
+                else if (!co.done) co.Requeue();
+            }
         }
     }
 }

@@ -11,7 +11,7 @@ namespace UnityEngine.AI
     }
 
     // Walks its object straight to the destination at speed each frame, facing its way, and halts
-    // within stoppingDistance. Disabling it drops the path.
+    // within stoppingDistance. Disabling it drops the path and the stop, so it is enabled again afresh.
     public class NavMeshAgent : Behaviour
     {
         public float speed = 3.5f, stoppingDistance;
@@ -40,7 +40,7 @@ namespace UnityEngine.AI
 
         void OnDisable()
         {
-            hasPath = false;
+            hasPath = isStopped = false;
             velocity = Vector3.zero;
         }
 

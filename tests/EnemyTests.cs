@@ -77,18 +77,17 @@ public class EnemyTests
 	}
 
 	[Fact]
-	public void J04_KillingRollKicksTheCorpseAndTheWallPushesItBack()
+	public void J04_KickedCorpseComesBackOffTheWall()
 	{
 		var output = Play.Output();
 		Play.Level(2);
 		var body = Play.Get<Rigidbody>("Enemy3");
 		Play.Frames(52, KeyCode.S);
 		Assert.True(body.velocity.z < -10, "kicked at 4 times the roll: " + body.velocity);
-		Play.Frames(40);
-		Assert.Equal(Vector3.zero, body.velocity);
 		Assert.DoesNotContain("(0.00, 0.00, 1.00)", output.ToString());
-		Play.Frames(130, KeyCode.S);
+		Play.Frames(50);
 		Assert.Contains("(0.00, 0.00, 1.00)", output.ToString());
+		Assert.True(body.velocity.z > 0, "away from the wall: " + body.velocity);
 	}
 
 	[Fact]
@@ -134,6 +133,19 @@ public class EnemyTests
 		Assert.True(nav.enabled);
 		Assert.True(Play.Get<Rigidbody>("Enemy5").isKinematic);
 		Assert.Equal(4, Play.Find("Enemy5").transform.position.y, 1);
+	}
+
+	// The riders' agents come back afresh after the ride, so they walk their patrol at the top.
+	[Fact]
+	public void RidersWalkTheirPatrolAtThePlatformTop()
+	{
+		Play.Level(2);
+		RollAndStop(30, KeyCode.A);
+		Play.Frames(20, KeyCode.Mouse0);
+		Play.Frames(200);
+		Vector3 left = Play.Find("Enemy4").transform.position, right = Play.Find("Enemy5").transform.position;
+		Assert.True(left.x < -9.9f && right.x > -8.1f, left + " " + right);
+		Assert.Equal(4, left.y, 1);
 	}
 
 	[Fact]
@@ -237,7 +249,7 @@ public class EnemyTests
 		Play.Level(2);
 		KillEnemy3(40);
 		Assert.True(Play.Get<ControlButton>("Button2").onButton);
-		Assert.Equal(-8.6f, Play.Find("Enemy3").transform.position.z, 0.31f);
+		Assert.Equal(-8.75f, Play.Find("Enemy3").transform.position.z, 0.31f);
 		Play.Level(2);
 		Play.Get<ControlButton>("Button2").allowEnemyCorpseActivation = false;
 		KillEnemy3(40);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.PostProcessing;
@@ -89,6 +90,26 @@ public class PlayerTests
 		float z = Player.transform.position.z;
 		Play.Frames(30, KeyCode.W);
 		Assert.True(Player.transform.position.z > z + 0.5f);
+	}
+
+	// The player animator: an idle player blinks once every blinkFrequencyMin to blinkFrequencyMax seconds.
+	[Fact]
+	public void IdlePlayerBlinksWithinItsFrequency()
+	{
+		Play.Level(0);
+		var animator = Player.GetComponent<PlayerAnimator>();
+		var skin = Player.GetComponent<SkinnedMeshRenderer>();
+		bool Closed() => skin.material.GetTexture("_DetailAlbedoMap")?.name == "eye closed";
+		var closings = new List<int>();
+		for (int frame = 0; frame < 900; frame++)
+		{
+			bool open = !Closed();
+			Play.Frames(1);
+			if (open && Closed()) closings.Add(frame);
+		}
+		Assert.True(closings.Count >= 3, closings.Count + " blinks");
+		for (int i = 1; i < closings.Count; i++)
+			Assert.InRange((closings[i] - closings[i - 1]) / 60f, animator.blinkFrequencyMin, animator.blinkFrequencyMax + 0.25f);
 	}
 
 	[Fact]
