@@ -32,6 +32,7 @@ static class BossLevel
 		sight.range = 4;
 		var proxi = Make("Boss Proxi Sensor", boss, Vector3.zero, typeof(SphereCollider), typeof(BossProxiSensor)).GetComponent<BossProxiSensor>();
 		proxi.GetComponent<SphereCollider>().isTrigger = true;
+		proxi.gameObject.layer = Levels.Sensor;
 		proxi.backRange = 2.6f;
 		proxi.idleTimer = 30;
 		proxi.layer = ~0;
@@ -47,8 +48,8 @@ static class BossLevel
 		mount.transform.localRotation = Quaternion.Euler(0, 180, 0);
 		Make("Boss Spotlight", mount.transform, Vector3.zero, typeof(Light), typeof(SpotlightAngleToPlayer)).GetComponent<Light>().spotAngle = 60;
 
-		Prefabs.Enemy("Guard Left", new Vector3(-6, 0.5f, -2)).startScript = false;
-		Prefabs.Enemy("Guard Right", new Vector3(6, 0.5f, -3)).startScript = false;
+		Prefabs.Enemy("Guard Left", new Vector3(-6, 0.5f, -2));
+		Prefabs.Enemy("Guard Right", new Vector3(6, 0.5f, -3));
 
 		// The king elevator: a crown button, a button for the player, safety walls and the trigger that joins them.
 		var elevator = Make("King Elevator", null, new Vector3(4, 0, 4), typeof(MovablePlatform)).GetComponent<MovablePlatform>();

@@ -25,6 +25,7 @@ static partial class Prefabs
 		var fov = Make(name + " fov", t, Vector3.zero, typeof(SphereCollider));
 		sight.FOV = fov.GetComponent<SphereCollider>();
 		sight.FOV.isTrigger = true;
+		fov.layer = Levels.Sensor;
 		sight.FOV.radius = 5;
 		sight.range = 3;
 		sight.viewAngle = 90;
@@ -33,6 +34,7 @@ static partial class Prefabs
 		var back = Box(name + " back", t, new Vector3(0, 0, -0.8f), new Vector3(1, 1, 0.6f), true);
 		var prox = Make(name + " proximity", t, Vector3.zero, typeof(SphereCollider), typeof(CubeEnemyProximitySensorRevised));
 		prox.GetComponent<SphereCollider>().isTrigger = true;
+		prox.layer = Levels.Sensor;
 		prox.GetComponent<SphereCollider>().radius = 3;
 		var sprite = Make(name + " sighting sprite", t, Vector3.up, typeof(SpriteRenderer));
 		var model = Make(name + " model", t, Vector3.zero, typeof(AnimationEvent), typeof(CubeEnemyCorpseSetupRevised), typeof(SkinnedMeshRenderer));

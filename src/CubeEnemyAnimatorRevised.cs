@@ -199,10 +199,12 @@ public class CubeEnemyAnimatorRevised : MonoBehaviour
     randomWaitTime = Random.Range(minIdleWait, maxIdleWait);
     idleWaitTimer = 0.0f;
 
-    // This acts as an if: it exits at once unless the enemy is stopped, alive and idle.
+    // This acts as an if: unless the enemy is stopped, alive and idle, it returns to locomotion and
+    // exits on the next frame, once Update has stored the handle that it clears.
     while (!(enemy.nav.velocity.magnitude == 0 && (!enemy.cubeDead && enemy.state == CubeEnemyAIRevised.states.idle)))
     {
       ReturnToLocomotionState();
+      yield return null;
         if(idleAnimationRoutine != null) {
           StopCoroutine(idleAnimationRoutine);
           idleAnimationRoutine = null;

@@ -214,6 +214,47 @@ public class EnemyTests
 		Assert.False(PlayerManager.instance.playerDeathAnim);
 	}
 
+	[Fact]
+	public void IdleClipsPlayAgainAfterASpin()
+	{
+		Play.Level(2);
+		Play.Frames(232);
+		Assert.Equal(State.idle, Enemy("Enemy2").state);
+		bool played = false;
+		for (int i = 0; i < 120; i++)
+		{
+			Play.Frames(1);
+			played |= Clip("Enemy2") >= 8;
+		}
+		Assert.True(played);
+	}
+
+	[Fact]
+	public void BackTriggersAreNotHeldByOtherTriggers()
+	{
+		Play.Level(2);
+		Play.Frames(2);
+		Assert.False(Enemy("Enemy4").backHit);
+		Assert.False(Enemy("Enemy5").backHit);
+	}
+
+	// Level 4: the guards the boss calls search, then chase a sphere player that rolls away and catch it.
+	[Fact]
+	public void GuardsTheBossCallsSearchThenChaseAndCatchThePlayer()
+	{
+		Play.Level(4);
+		var output = Play.Output();
+		var guard = Enemy("Guard Left");
+		Play.Frames(520);
+		Assert.Equal(State.searching, guard.state);
+		Play.Frames(60, KeyCode.S);
+		Play.Frames(120);
+		Assert.Equal(State.chase, guard.state);
+		Assert.True(PlayerManager.instance.playerDeathAnim);
+		Play.Frames(130);
+		Assert.Contains("level loaded: 4", output.ToString());
+	}
+
 	// Sight
 
 	[Fact]
