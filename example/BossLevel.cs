@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.AI;
 using static Build;
 
-// Level 4: the player starts on the boss platform's two buttons, behind the boss. Waiting lets the boss spin
+// Level 4: the camera is locked on the boss. The player starts on the boss platform's two buttons, behind the boss. Waiting lets the boss spin
 // round, see the player (morphing locks) and call two guards. Mouse0 (cube on both buttons) lands it; then
 // W rolls into its back and beats it. Its crown floats to the king elevator; D and Mouse0 there ride it up.
 static class BossLevel
@@ -12,7 +12,10 @@ static class BossLevel
 	{
 		Prefabs.Managers();
 		Box("Floor", null, new Vector3(0, -0.5f, 0), new Vector3(60, 1, 60));
-		Prefabs.Player(new Vector3(0, 0.5f, 2.5f));
+		// The camera locks on the boss: straight ahead from the start (yaw 0), tilted up 10 degrees (pitch 10 - 20).
+		var player = Prefabs.Player(new Vector3(0, 0.5f, 2.5f)).GetComponent<PlayerManager>();
+		player.trulyFixed = true;
+		player.Direction = new Vector3(0, 10, 0);
 
 		var platform = Make("Boss Platform", null, new Vector3(0, 0, 5), typeof(BossPlatform)).GetComponent<BossPlatform>();
 		Set(platform, "controlButtons", new ControlButton[] { PillarLevel.Button<ControlButton>("Boss Button Left", null, new Vector3(-0.55f, 0.1f, 2.5f)),
@@ -58,7 +61,8 @@ static class BossLevel
 		var crownButton = PillarLevel.Button<CrownButton>("Crown Button", e, new Vector3(0.7f, 0.1f, 0));
 		var kingButton = PillarLevel.Button<ControlButton>("King Button", e, new Vector3(-0.7f, 0.1f, 0));
 		Set(Set(elevator, "controlButtons", new ControlButton[] { crownButton, kingButton }), "endPoint", Make("King Elevator Top", null, new Vector3(4, 4, 4)).transform);
-		var king = Box("King Trigger", e, new Vector3(0, 1, 0), new Vector3(3, 2, 3), true).AddComponent<KingOfElevatorsTrigger>();
+		// Low over the floor, so the crown enters it only as it lands on its button.
+		var king = Box("King Trigger", e, new Vector3(0, 0.5f, 0), new Vector3(3, 1, 3), true).AddComponent<KingOfElevatorsTrigger>();
 		var safety = new[] { Box("Safety Front", e, new Vector3(0, 1, 1.5f), new Vector3(3, 2, 0.1f)).GetComponent<BoxCollider>(),
 			Box("Safety Back", e, new Vector3(0, 1, -1.5f), new Vector3(3, 2, 0.1f)).GetComponent<BoxCollider>() };
 		safety[0].enabled = safety[1].enabled = false;

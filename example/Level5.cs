@@ -1,9 +1,9 @@
 using UnityEngine;
 using static Build;
 
-// Level 5: W rolls into the ending cinematic. Its clip turns the player camera off, fades the level music out,
-// shakes the camera, moves the player, turns the camera back on, fades the ending music in and fades the scene
-// to the next level (the end menu, 6).
+// Level 5: its music fades in; W rolls into the ending cinematic. Its clip turns the player camera off, fades the
+// level music out, moves the player, turns the camera back on, fades the ending music in, shakes the camera and
+// fades the scene to the next level (the end menu, 6, whose music fades in).
 static class Level5
 {
 	public static void Build()
@@ -12,8 +12,8 @@ static class Level5
 		Box("Floor", null, new Vector3(0, -0.5f, 0), new Vector3(20, 1, 20));
 		var player = Prefabs.Player(new Vector3(0, 0.5f, 0));
 		var cinematic = PillarLevel.Cinematic("Ending Cinematic", new Vector3(0, 1, 3), new Vector3(4, 2, 1), new Vector3(0, 5, 0), new Vector3(0, 0.5f, 8),
-			(0.1f, "TogglePlayerCameraOff"), (0.2f, "FadeToIntroAudio"), (0.3f, "FadeOutLevelBGM"), (0.5f, "ShakeCamera"),
-			(1f, "MovePlayerToCinematicPlaceholder"), (2f, "TogglePlayerCameraOn"), (2.1f, "FadeInEndingBGM"), (3f, "TriggerSceneFade"));
+			(0.1f, "TogglePlayerCameraOff"), (0.2f, "FadeToIntroAudio"), (0.3f, "FadeOutLevelBGM"),
+			(1f, "MovePlayerToCinematicPlaceholder"), (2f, "TogglePlayerCameraOn"), (2.1f, "FadeInEndingBGM"), (2.2f, "ShakeCamera"), (3f, "TriggerSceneFade"));
 		var end = cinematic.endTrigger.gameObject;
 		end.AddComponent<CinematicAudioController>();
 		var shake = ScriptableObject.CreateInstance<ShakeTransformEventData>();

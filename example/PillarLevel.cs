@@ -17,9 +17,12 @@ static class PillarLevel
 			(0.1f, "TogglePlayerCameraOff"), (0.5f, "MovePlayerToCinematicPlaceholder"), (3f, "TogglePlayerCameraOn"));
 		var pillar = Make("Glow Pillar", null, new Vector3(3, 1.5f, 8), typeof(MeshRenderer), typeof(LightTriggerScript));
 		var dark = Blank<Material>("pillar dark");
+		dark.SetColor("_EmissionColor", Color.black);
 		pillar.GetComponent<MeshRenderer>().material = dark;
+		var lit = Blank<Material>("pillar lit");
+		lit.SetColor("_EmissionColor", new Color(1, 0.8f, 0.4f));
 		var glow = pillar.GetComponent<LightTriggerScript>();
-		Set(Set(Set(glow, "lightOnMaterial", Blank<Material>("pillar lit")), "lightOffMaterial", dark), "cinematic", cinematic);
+		Set(Set(Set(glow, "lightOnMaterial", lit), "lightOffMaterial", dark), "cinematic", cinematic);
 		Set(Set(Set(glow, "glowPillarActivationSound", Sound("pillar sound", pillar.transform)), "pillarButton", button), "controlButton", button);
 		Set(glow, "pillarNumber", LightTriggerScript.GlowPillar.GlowPillar_Section1);
 

@@ -12,7 +12,11 @@ static partial class Prefabs
 			typeof(PauseAndCursorManager));
 		var audio = go.GetComponent<AudioManager>();
 		foreach (var track in new[] { "intro", "level5", "endmenu" })
-			Build.Set(audio, track + "Audio", Build.Sound(track + " music", go.transform));
+		{
+			var music = Build.Sound(track + " music", go.transform);
+			music.clipLength = 600;   // a track lasts minutes
+			Build.Set(audio, track + "Audio", music);
+		}
 		return go;
 	}
 

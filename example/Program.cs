@@ -57,6 +57,7 @@ static class Program
 		{
 			var fields = new List<string>();
 			if (c is Behaviour b) fields.Add("enabled " + b.enabled);
+			if (c is Animator animator) fields.Add("parameters {state " + animator.GetInteger(Animator.StringToHash("state")) + ", MoveAmount " + Value(animator.GetFloat(Animator.StringToHash("MoveAmount"))) + "}");
 			if (c is SkinnedMeshRenderer skin) fields.Add("blend shapes [" + string.Join(", ", Enumerable.Range(0, 4).Select(i => Value(skin.GetBlendShapeWeight(i)))) + "]");
 			for (var t = c.GetType(); !IsBase(t); t = t.BaseType)
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))

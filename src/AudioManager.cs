@@ -1,8 +1,11 @@
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
-/// Singleton that fades the background music tracks in and out for cinematic events.
+/// Singleton that fades the background music tracks in and out: a level's own track when the level
+/// starts, and the others for cinematic events.
 /// </summary>
 public class AudioManager : MonoBehaviour
 {
@@ -12,6 +15,9 @@ public class AudioManager : MonoBehaviour
 	[SerializeField] private AudioSource endmenuAudio;
 	[Tooltip("Seconds a fade in or fade out takes")]
 	[SerializeField] private float fadeTime = 2f;
+
+	// The fade running on each track; a new fade of a track replaces it.
+	private Dictionary<AudioSource, Coroutine> fades = new Dictionary<AudioSource, Coroutine>();
 
 	private static AudioManager _instance;
 	// Searched for in the scene when read before this Awake has run.
@@ -40,19 +46,39 @@ public class AudioManager : MonoBehaviour
 		}
 	}
 
+	void Start()
+	{
+		// Only the levels that LevelBuildIndex names have a track of their own.
+		int level = SceneManager.GetActiveScene().buildIndex;
+		if (System.Enum.IsDefined(typeof(SceneLoadingManager.LevelBuildIndex), level))
+		{
+			FadeInAudio((SceneLoadingManager.LevelBuildIndex)level);
+		}
+	}
+
 	public void FadeIntroAudio()
 	{
-		StartCoroutine(FadeIn(introAudio));
+		Fade(introAudio, FadeIn(introAudio));
 	}
 
 	public void FadeOutAudio(SceneLoadingManager.LevelBuildIndex level)
 	{
-		StartCoroutine(FadeOut(LevelAudio(level)));
+		Fade(LevelAudio(level), FadeOut(LevelAudio(level)));
 	}
 
 	public void FadeInAudio(SceneLoadingManager.LevelBuildIndex level)
 	{
-		StartCoroutine(FadeIn(LevelAudio(level)));
+		Fade(LevelAudio(level), FadeIn(LevelAudio(level)));
+	}
+
+	private void Fade(AudioSource audio, IEnumerator fade)
+	{
+		Coroutine running;
+		if (fades.TryGetValue(audio, out running))
+		{
+			StopCoroutine(running);
+		}
+		fades[audio] = StartCoroutine(fade);
 	}
 
 	private AudioSource LevelAudio(SceneLoadingManager.LevelBuildIndex level)

@@ -47,6 +47,7 @@ public class CinematicMoment : MonoBehaviour
         // Enabling the end trigger clears its release flag and starts its Animator's events.
         endTrigger.gameObject.SetActive(true);
         Transform cinematicCamera = endTrigger.cinematicCamera.transform;
+        Vector3 playerStart = PlayerManager.instance.transform.position;
 
         while (!endTrigger.releaseCameraHijack)
         {
@@ -60,6 +61,11 @@ public class CinematicMoment : MonoBehaviour
             yield return null;
         }
 
+        // A player moved meanwhile makes the rig turn toward it while it blends back.
+        if (PlayerManager.instance.transform.position != playerStart)
+        {
+            PlayerCameraRig.instance.playerMovedInCinematic = true;
+        }
         PlayerCameraRig.instance.hijackedForCinematic = false;
         PlayerManager.instance.playerHasControl = true;
         cinematicEnded = true;

@@ -119,6 +119,20 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void KingElevatorTakesTheCrownAfterThePlayerEnteredFirst()
+	{
+		Play.Level(4);
+		var crown = Play.Find("Boss Crown").transform;
+		BeatBoss();
+		Play.Frames(40, KeyCode.D);
+		var button = Play.Find("Crown Button").transform;
+		Assert.True(Until(() => crown.parent == button, 400));
+		Play.Frames(60, KeyCode.Mouse0);
+		Assert.True(Until(() => Play.Get<MovablePlatform>("King Elevator").finishedMoving, 200));
+		Assert.Equal(button, crown.parent);
+	}
+
+	[Fact]
 	public void J14_EndingCinematicSwapsCamerasFadesMusicMovesThePlayerAndLoadsTheNextLevel()
 	{
 		Play.Level(5);
@@ -130,14 +144,30 @@ public class LevelTests
 		Play.Frames(60, KeyCode.W);
 		Assert.True(Until(() => end.cinematicCamera.enabled, 30));
 		Assert.False(main.enabled);
-		Assert.True(Until(() => level5.volume < 0.9f, 30));
-		Assert.True(Until(() => shaker.localRotation != Quaternion.identity, 30));
+		float volume = level5.volume;
+		Assert.True(Until(() => level5.volume < volume - 0.1f, 60));
 		Assert.True(Until(() => PlayerManager.instance.transform.position.z > 7.5f, 60));
 		Assert.True(Until(() => main.enabled, 90));
 		Assert.False(end.cinematicCamera.enabled);
 		Assert.True(Until(() => ending.isPlaying && ending.volume > 0, 30));
+		Assert.True(Until(() => shaker.localRotation != Quaternion.identity, 30));
+		Assert.True(main.enabled);
 		Assert.Equal(5, SceneManager.GetActiveScene().buildIndex);
 		Assert.True(Until(() => SceneManager.GetActiveScene().buildIndex == 6, 90));
+	}
+
+	[Fact]
+	public void LevelMusicFadesInWhenItsLevelStarts()
+	{
+		Play.Level(5);
+		var track = Play.Get<AudioSource>("level5 music");
+		Play.Frames(60);
+		Assert.True(track.isPlaying);
+		Assert.Equal(0.5f, track.volume, 1);
+		Assert.False(Play.Get<AudioSource>("endmenu music").isPlaying);
+		SceneManager.LoadScene(6);
+		Play.Frames(60);
+		Assert.True(Play.Get<AudioSource>("endmenu music").isPlaying);
 	}
 
 	[Fact]

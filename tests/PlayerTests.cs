@@ -153,14 +153,13 @@ public class PlayerTests
 	}
 
 	[Fact]
-	public void Rig_TrulyFixedTurnsToTheDirectionAndIgnoresTheMouse()
+	public void Rig_BossLevelLocksTheViewOnTheBossAndIgnoresTheMouse()
 	{
-		Play.Level(0);
+		Play.Level(4);
 		Play.Frames(5);
-		Player.trulyFixed = true;
-		Player.Direction = new Vector3(90, 20, 0);
+		Near(Behind, RigOffset);
 		Play.Mouse(400, 5, 5);
-		Near(new Vector3(-3, 1, 0), RigOffset);
+		Near(Quaternion.Euler(Player.Direction.y - 20, Player.Direction.x, 0) * Behind, RigOffset);
 	}
 
 	[Fact]
@@ -175,6 +174,18 @@ public class PlayerTests
 		Play.Frames(200);
 		Assert.False(Rig.GetComponent<PlayerCameraRig>().hijackedForCinematic);
 		Near(Behind, RigOffset);
+	}
+
+	[Fact]
+	public void Rig_TurnsTowardThePlayerMovedInTheCinematicWhileItBlendsBack()
+	{
+		Play.Level(1);
+		var rig = Rig.GetComponent<PlayerCameraRig>();
+		Play.Frames(130, KeyCode.W);
+		for (int i = 0; i < 200 && rig.hijackedForCinematic; i++) Play.Frames(1);
+		var released = Rig.rotation;
+		Play.Frames(30);
+		Assert.True(Quaternion.Angle(released, Rig.rotation) > 20, "turned " + Quaternion.Angle(released, Rig.rotation));
 	}
 
 	// Morph rules: the time limit and its cooldown, the lock, the tutorial's refusal and its saved end.
