@@ -22,7 +22,6 @@ namespace UnityEngine
             public int next;
         }
 
-        public float speed = 1;
         readonly List<Clip> clips = new List<Clip>();
         // Runtime state, not the asset: a copy made by Instantiate starts afresh.
         [System.NonSerialized] readonly Dictionary<int, int> ints = new Dictionary<int, int>();
@@ -72,7 +71,7 @@ namespace UnityEngine
         {
             foreach (var p in playing.ToArray())
             {
-                p.time += Time.deltaTime * speed;
+                p.time += Time.deltaTime;
                 while (playing.Contains(p) && p.next < p.clip.events.Length && p.clip.events[p.next].time <= p.time)
                     gameObject.SendMessage(p.clip.events[p.next++].message, null, SendMessageOptions.DontRequireReceiver);
                 if (p.next == p.clip.events.Length) playing.Remove(p);

@@ -46,7 +46,6 @@ namespace UnityEngine
             PlayerPrefs.DeleteAll();
             Time.Reset();
             Input.Reset();
-            Random.InitState(0);
             FrameCount = 0;
         }
 

@@ -6,19 +6,12 @@ namespace UnityEngine
 {
     public class Shader : Object
     {
-        public static Shader Find(string name) => new Shader { name = name };
-
         // Stable across runs: the same hash as the animator's parameter names.
         public static int PropertyToID(string name) => Animator.StringToHash(name);
     }
 
     public class Texture : Object
     {
-    }
-
-    public class Texture2D : Texture
-    {
-        public Texture2D(int width, int height) { }
     }
 
     public class Sprite : Object
@@ -109,8 +102,7 @@ namespace UnityEngine
 
     public class Light : Behaviour
     {
-        public Color color = Color.white;
-        public float intensity = 1, range = 10, spotAngle = 30;
+        public float intensity = 1, spotAngle = 30;
     }
 
     public class Canvas : Behaviour
