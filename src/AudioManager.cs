@@ -10,24 +10,37 @@ using UnityEngine.SceneManagement;
 public class AudioManager : MonoBehaviour
 {
 	[Header("Background Music")]
-	[SerializeField] private AudioSource introAudio;
-	[SerializeField] private AudioSource level5Audio;
-	[SerializeField] private AudioSource endmenuAudio;
+	[SerializeField]
+	private AudioSource introAudio;
+	[SerializeField]
+	private AudioSource level5Audio;
+	[SerializeField]
+	private AudioSource endmenuAudio;
 	[Tooltip("Seconds a fade in or fade out takes")]
-	[SerializeField] private float fadeTime = 2f;
+	[SerializeField]
+	private float fadeTime = 2f;
 
 	// The fade running on each track; a new fade of a track replaces it.
 	private Dictionary<AudioSource, Coroutine> fades = new Dictionary<AudioSource, Coroutine>();
 
 	private static AudioManager _instance;
-	// Searched for in the scene when read before this Awake has run.
+	/// <summary>
+	/// Searches the scene when Awake has not registered an instance yet. Returns null, after
+	/// logging, when no manager exists.
+	/// </summary>
 	public static AudioManager instance
 	{
 		get
 		{
-			if (_instance == null)
+			if (_instance == null) // if there isn't an instance then search the scene for one
 			{
 				_instance = (AudioManager)FindObjectOfType(typeof(AudioManager));
+
+				// if there is none still then throw an error
+				if (_instance == null)
+				{
+					Debug.LogError("An instance of " + typeof(AudioManager) + " is needed in the scene, but there is none.");
+				}
 			}
 			return _instance;
 		}
@@ -35,7 +48,7 @@ public class AudioManager : MonoBehaviour
 
 	public void Awake()
 	{
-		// Only the first instance is kept; a duplicate destroys its own object.
+		// the following is only here to make sure that there isn't more than one instance of this singleton
 		if (_instance == null)
 		{
 			_instance = this;

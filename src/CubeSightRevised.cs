@@ -17,7 +17,8 @@ public class CubeSightRevised : MonoBehaviour
 	[Tooltip("Full width of the view cone in degrees")]
 	public float viewAngle = 90;
 	[Tooltip("Frames the player must stay in view before the enemy is alerted anywhere in the cone")]
-	[SerializeField] private int alertFrames = 60;
+	[SerializeField]
+	private int alertFrames = 60;
 
 	protected Vector3 directionOfPlayer;
 	protected float angleToPlayer;

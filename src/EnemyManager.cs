@@ -10,14 +10,23 @@ public class EnemyManager : MonoBehaviour
 	private List<CubeEnemyAIRevised> heldEnemies = new List<CubeEnemyAIRevised>();
 
 	private static EnemyManager _instance;
-	// Searched for in the scene when read before this Awake has run.
+	/// <summary>
+	/// Searches the scene when Awake has not registered an instance yet. Returns null, after
+	/// logging, when no manager exists.
+	/// </summary>
 	public static EnemyManager instance
 	{
 		get
 		{
-			if (_instance == null)
+			if (_instance == null) // if there isn't an instance then search the scene for one
 			{
 				_instance = (EnemyManager)FindObjectOfType(typeof(EnemyManager));
+
+				// if there is none still then throw an error
+				if (_instance == null)
+				{
+					Debug.LogError("An instance of " + typeof(EnemyManager) + " is needed in the scene, but there is none.");
+				}
 			}
 			return _instance;
 		}
@@ -25,7 +34,7 @@ public class EnemyManager : MonoBehaviour
 
 	public void Awake()
 	{
-		// Only the first instance is kept; a duplicate destroys its own object.
+		// the following is only here to make sure that there isn't more than one instance of this singleton
 		if (_instance == null)
 		{
 			_instance = this;

@@ -7,10 +7,13 @@ using UnityEngine;
 public class MovablePlatform : MonoBehaviour
 {
 	[Tooltip("Every one of these must be pressed at once for the platform to ride")]
-	[SerializeField] private ControlButton[] controlButtons;
+	[SerializeField]
+	private ControlButton[] controlButtons;
 	[Tooltip("Where the ride ends; keep it outside the platform so it stays put")]
-	[SerializeField] private Transform endPoint;
-	[SerializeField] private float speed = 2f;
+	[SerializeField]
+	private Transform endPoint;
+	[SerializeField]
+	private float speed = 2f;
 
 	[HideInInspector] public bool finishedMoving;
 	private bool moving;

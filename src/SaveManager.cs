@@ -9,14 +9,23 @@ public class SaveManager : MonoBehaviour
 	public const string Completed_MorphTutorial = "Completed_MorphTutorial";
 
 	private static SaveManager _instance;
-	// Searched for in the scene when read before this Awake has run.
+	/// <summary>
+	/// Searches the scene when Awake has not registered an instance yet. Returns null, after
+	/// logging, when no manager exists.
+	/// </summary>
 	public static SaveManager instance
 	{
 		get
 		{
-			if (_instance == null)
+			if (_instance == null) // if there isn't an instance then search the scene for one
 			{
 				_instance = (SaveManager)FindObjectOfType(typeof(SaveManager));
+
+				// if there is none still then throw an error
+				if (_instance == null)
+				{
+					Debug.LogError("An instance of " + typeof(SaveManager) + " is needed in the scene, but there is none.");
+				}
 			}
 			return _instance;
 		}
@@ -24,7 +33,7 @@ public class SaveManager : MonoBehaviour
 
 	public void Awake()
 	{
-		// Only the first instance is kept; a duplicate destroys its own object.
+		// the following is only here to make sure that there isn't more than one instance of this singleton
 		if (_instance == null)
 		{
 			_instance = this;

@@ -13,14 +13,23 @@ public class SceneLoadingManager : MonoBehaviour
 	[HideInInspector] public bool fadeScene;
 
 	private static SceneLoadingManager _instance;
-	// Searched for in the scene when read before this Awake has run.
+	/// <summary>
+	/// Searches the scene when Awake has not registered an instance yet. Returns null, after
+	/// logging, when no manager exists.
+	/// </summary>
 	public static SceneLoadingManager instance
 	{
 		get
 		{
-			if (_instance == null)
+			if (_instance == null) // if there isn't an instance then search the scene for one
 			{
 				_instance = (SceneLoadingManager)FindObjectOfType(typeof(SceneLoadingManager));
+
+				// if there is none still then throw an error
+				if (_instance == null)
+				{
+					Debug.LogError("An instance of " + typeof(SceneLoadingManager) + " is needed in the scene, but there is none.");
+				}
 			}
 			return _instance;
 		}
@@ -28,7 +37,7 @@ public class SceneLoadingManager : MonoBehaviour
 
 	public void Awake()
 	{
-		// Only the first instance is kept; a duplicate destroys its own object.
+		// the following is only here to make sure that there isn't more than one instance of this singleton
 		if (_instance == null)
 		{
 			_instance = this;
