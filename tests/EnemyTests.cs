@@ -15,16 +15,16 @@ public class EnemyTests
 	static object Field(object o, string name) => o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
 
 	// Rolls back into Enemy3's back, then waits until its corpse rests on Button2 by the wall.
-	static void KillEnemy3(int wait)
+	static void KillEnemy3()
 	{
 		Play.Frames(52, KeyCode.S);
-		Play.Frames(wait);
+		Play.Frames(40);
 	}
 
-	// Rolls along the key, then waits for the roll to die down: 30 frames held end about 2.4 away.
-	static void RollAndStop(int frames, KeyCode key)
+	// Rolls along the key for 30 frames, then waits for the roll to die down, about 2.4 away.
+	static void RollAndStop(KeyCode key)
 	{
-		Play.Frames(frames, key);
+		Play.Frames(30, key);
 		Play.Frames(90);
 	}
 
@@ -109,7 +109,7 @@ public class EnemyTests
 		Play.Level(2);
 		var button = Play.Get<ControlButton>("Button1");
 		var lamp = Play.Get<MeshRenderer>("Lamp");
-		RollAndStop(30, KeyCode.D);
+		RollAndStop(KeyCode.D);
 		Play.Frames(60, KeyCode.Mouse0);
 		Assert.True(button.onButton);
 		Assert.True(button.firstPress);
@@ -123,7 +123,7 @@ public class EnemyTests
 		Play.Level(2);
 		var platform = Play.Get<MovablePlatform>("Platform");
 		var nav = Play.Get<NavMeshAgent>("Enemy4");
-		RollAndStop(30, KeyCode.A);
+		RollAndStop(KeyCode.A);
 		Play.Frames(20, KeyCode.Mouse0);
 		Assert.False(nav.enabled);
 		Assert.False(Play.Get<Rigidbody>("Enemy5").isKinematic);
@@ -140,34 +140,12 @@ public class EnemyTests
 	public void RidersWalkTheirPatrolAtThePlatformTop()
 	{
 		Play.Level(2);
-		RollAndStop(30, KeyCode.A);
+		RollAndStop(KeyCode.A);
 		Play.Frames(20, KeyCode.Mouse0);
 		Play.Frames(200);
 		Vector3 left = Play.Find("Enemy4").transform.position, right = Play.Find("Enemy5").transform.position;
 		Assert.True(left.x < -9.9f && right.x > -8.1f, left + " " + right);
 		Assert.Equal(4, left.y, 1);
-	}
-
-	[Fact]
-	public void J19_CaughtPlayerCriesThenReloadsAtTheCheckpointAndChirps()
-	{
-		var output = Play.Output();
-		Play.Level(2);
-		Play.Frames(25, KeyCode.W);
-		var checkpoint = PlayerManager.instance.transform.position;
-		CheckpointLoadManager.instance.SaveAtPlayerPosition();
-		Play.Frames(105, KeyCode.W);
-		Assert.True(PlayerManager.instance.playerDeathAnim);
-		Assert.Contains("sound: death sound", output.ToString());
-		Play.Frames(20);
-		Assert.StartsWith("tears", Play.Get<SkinnedMeshRenderer>("Player").material.GetTexture("_DetailAlbedoMap").name);
-		Play.Frames(105);
-		Assert.Contains("level loaded: 2", output.ToString());
-		Assert.Equal(checkpoint, PlayerManager.instance.transform.position);
-		Assert.False(PlayerManager.instance.playerDeathAnim);
-		Assert.DoesNotContain("sound: beep", output.ToString());
-		Play.Frames(370);
-		Assert.Contains("sound: beep", output.ToString());
 	}
 
 	// The enemy state machine
@@ -280,7 +258,7 @@ public class EnemyTests
 	{
 		Play.Level(2);
 		var button = Play.Get<ControlButton>("Button1");
-		RollAndStop(30, KeyCode.D);
+		RollAndStop(KeyCode.D);
 		Assert.False(button.onButton);
 		Play.Frames(20, KeyCode.Mouse0);
 		Play.Frames(20);
@@ -288,12 +266,12 @@ public class EnemyTests
 		Assert.True(button.firstPress);
 
 		Play.Level(2);
-		KillEnemy3(40);
+		KillEnemy3();
 		Assert.True(Play.Get<ControlButton>("Button2").onButton);
 		Assert.Equal(-8.75f, Play.Find("Enemy3").transform.position.z, 0.31f);
 		Play.Level(2);
 		Play.Get<ControlButton>("Button2").allowEnemyCorpseActivation = false;
-		KillEnemy3(40);
+		KillEnemy3();
 		Assert.False(Play.Get<ControlButton>("Button2").onButton);
 	}
 
@@ -302,7 +280,7 @@ public class EnemyTests
 	{
 		Play.Level(2);
 		var platform = Play.Get<MovablePlatform>("Platform");
-		RollAndStop(30, KeyCode.A);
+		RollAndStop(KeyCode.A);
 		Assert.Equal(2, platform.getControlButtonSize());
 		Play.Find("PlatformButton2").transform.position += Vector3.forward * 5;
 		Play.Frames(60, KeyCode.Mouse0);

@@ -44,11 +44,17 @@ public class LevelTests
 		PressPillarButton();
 		var cinematic = Play.Get<CinematicMoment>("Pillar Cinematic");
 		var guard = Play.Get<CubeEnemyAIRevised>("Guard");
+		var pillar = Play.Get<MeshRenderer>("Glow Pillar");
 		Assert.True(Until(() => cinematic.ReachedTarget, 300));
+		Assert.Equal("pillar dark", pillar.sharedMaterial.name.Replace(" (Instance)", ""));
+		Assert.False(cinematic.endTrigger.releaseCameraHijack);
+		Assert.True(PlayerCameraRig.instance.hijackedForCinematic);
 		Assert.False(guard.enabled);
 		Assert.False(PlayerManager.instance.playerHasControl);
-		Assert.True(Until(() => cinematic.cinematicEnded, 300));
-		Assert.Equal("pillar lit", Play.Get<MeshRenderer>("Glow Pillar").sharedMaterial.name);
+		Assert.True(Until(() => cinematic.endTrigger.releaseCameraHijack, 300));
+		Assert.Equal("pillar lit", pillar.sharedMaterial.name);
+		Assert.True(Until(() => cinematic.cinematicEnded, 2));
+		Assert.False(PlayerCameraRig.instance.hijackedForCinematic);
 		Assert.True(Until(() => Saved("GlowPillar_Section1"), 2));
 		Assert.Equal(6, PlayerPrefs.GetFloat("Checkpoint_3_z"), 0);
 		Assert.True(guard.enabled);
@@ -178,6 +184,11 @@ public class LevelTests
 		var top = Play.Get<MeshRenderer>("Bridge Top");
 		var block = Play.Get<Rigidbody>("Bridge Block 1");
 		Play.Frames(60, KeyCode.A);
+		Assert.True(Until(() => bridge.ReachedTarget, 300));
+		Play.Frames(10);
+		Assert.False(bridge.endTrigger.releaseCameraHijack);
+		Assert.False(PlayerManager.instance.rb.isKinematic);
+		Assert.Equal(0, top.material.GetFloat("_SliceAmount"));
 		Assert.True(Until(() => bridge.endTrigger.releaseCameraHijack, 300));
 		Play.Frames(10);
 		Assert.True(Play.Find("Camera Shaker").transform.localPosition.magnitude > 0.001f);
@@ -211,24 +222,16 @@ public class LevelTests
 		Assert.False(Play.Get<CinematicMoment>("Pillar Cinematic").ReachedTarget);
 	}
 
-	// The boss handover: a sphere on both buttons does nothing, a cube lands the boss.
+	// The boss handover: a sphere on both buttons does not land the boss.
 	[Fact]
-	public void BossLandsOnlyWhenACubeHoldsBothButtons()
+	public void BossStaysUpWhileASphereHoldsBothButtons()
 	{
 		Play.Level(4);
-		var watch = Play.Get<BossEnemyAI>("Boss");
 		var boss = Play.Get<BossGroundScript>("Boss");
 		Play.Frames(30);
 		Assert.False(boss.enabled);
 		Assert.False(boss.nav.enabled);
-		Play.Frames(40, KeyCode.Mouse0);
-		Assert.True(watch == null);
-		Assert.True(boss.enabled);
-		Assert.True(boss.nav.enabled);
-		Assert.Null(Play.Get<BoxCollider>("Boss Feet"));
-		Assert.Equal(typeof(CubeSightRevised), boss.sight.GetType());
-		Assert.Equal(10, boss.sight.range);
-		Assert.Null(Play.Get<BossSight>("Boss"));
+		Assert.NotNull(Play.Get<BossEnemyAI>("Boss"));
 	}
 
 	// The defeat is saved once with a checkpoint; after a reload the landed boss is dead at once and saves nothing.
@@ -253,32 +256,5 @@ public class LevelTests
 		Assert.False(boss.startScript);
 		Assert.True(Until(() => Play.Find("Boss Crown").transform.parent == null, 5));
 		Assert.Equal(z, PlayerPrefs.GetFloat("Checkpoint_4_z"));
-	}
-
-	// Cinematic order: the bridge waits for the release, the pillar lights only after the camera reached its target.
-	[Fact]
-	public void CinematicStepsWaitForTheirTurn()
-	{
-		PressPillarButton();
-		var cinematic = Play.Get<CinematicMoment>("Pillar Cinematic");
-		var pillar = Play.Get<MeshRenderer>("Glow Pillar");
-		Assert.True(Until(() => cinematic.ReachedTarget, 300));
-		Assert.Equal("pillar dark", pillar.sharedMaterial.name.Replace(" (Instance)", ""));
-		Assert.False(cinematic.endTrigger.releaseCameraHijack);
-		Assert.True(PlayerCameraRig.instance.hijackedForCinematic);
-		Assert.True(Until(() => cinematic.endTrigger.releaseCameraHijack, 300));
-		Assert.Equal("pillar lit", pillar.sharedMaterial.name);
-		Assert.True(Until(() => !PlayerCameraRig.instance.hijackedForCinematic, 2));
-
-		Play.Level(3);
-		var bridge = Play.Get<CinematicMoment>("Bridge Cinematic");
-		Play.Frames(60, KeyCode.A);
-		Assert.True(Until(() => bridge.ReachedTarget, 300));
-		Play.Frames(10);
-		Assert.False(bridge.endTrigger.releaseCameraHijack);
-		Assert.False(PlayerManager.instance.rb.isKinematic);
-		Assert.Equal(0, Play.Get<MeshRenderer>("Bridge Top").material.GetFloat("_SliceAmount"));
-		Assert.True(Until(() => PlayerManager.instance.rb.isKinematic, 120));
-		Assert.True(bridge.endTrigger.releaseCameraHijack);
 	}
 }

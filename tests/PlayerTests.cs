@@ -92,6 +92,25 @@ public class PlayerTests
 		Assert.True(Player.transform.position.z > z + 0.5f);
 	}
 
+	[Fact]
+	public void J19_CaughtPlayerCriesThenReloadsAtTheLevelStartAndChirps()
+	{
+		var output = Play.Output();
+		Play.Level(2);
+		Play.Frames(130, KeyCode.W);
+		Assert.True(Player.playerDeathAnim);
+		Assert.Contains("sound: death sound", output.ToString());
+		Play.Frames(20);
+		Assert.StartsWith("tears", Play.Get<SkinnedMeshRenderer>("Player").material.GetTexture("_DetailAlbedoMap").name);
+		Play.Frames(105);
+		Assert.Contains("level loaded: 2", output.ToString());
+		Near(new Vector3(0, 0.5f, 0), Player.transform.position, 0.01f);
+		Assert.False(Player.playerDeathAnim);
+		Assert.DoesNotContain("sound: beep", output.ToString());
+		Play.Frames(370);
+		Assert.Contains("sound: beep", output.ToString());
+	}
+
 	// The player animator: an idle player blinks once every blinkFrequencyMin to blinkFrequencyMax seconds.
 	[Fact]
 	public void IdlePlayerBlinksWithinItsFrequency()
