@@ -88,10 +88,10 @@ namespace UnityEngine
     {
         internal static bool inFixedStep;
         internal static double now, fixedNow;
-        static float frameDelta;
+        static float frameDelta, frameUnscaled;
 
         public static float deltaTime => inFixedStep ? fixedDeltaTime : frameDelta;
-        public static float unscaledDeltaTime { get; private set; }
+        public static float unscaledDeltaTime => inFixedStep ? fixedDeltaTime / timeScale : frameUnscaled;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1;
         public static float time => (float)(inFixedStep ? fixedNow : now);
@@ -99,8 +99,8 @@ namespace UnityEngine
 
         internal static void BeginFrame()
         {
-            unscaledDeltaTime = 1f / 60;
-            frameDelta = unscaledDeltaTime * timeScale;
+            frameUnscaled = 1f / 60;
+            frameDelta = frameUnscaled * timeScale;
             now += frameDelta;
         }
 
@@ -108,7 +108,7 @@ namespace UnityEngine
         {
             inFixedStep = false;
             now = fixedNow = 0;
-            frameDelta = unscaledDeltaTime = 0;
+            frameDelta = frameUnscaled = 0;
             fixedDeltaTime = 0.02f;
             timeScale = 1;
         }

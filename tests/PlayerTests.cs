@@ -190,8 +190,12 @@ public class PlayerTests
 		Play.Frames(15);
 		Assert.True(Play.Get<Camera>("Cinematic Camera").enabled);
 		Assert.False(Play.Get<Camera>("Main Camera").enabled);
+		for (int i = 0; i < 200 && Rig.GetComponent<PlayerCameraRig>().hijackedForCinematic; i++) Play.Frames(1);
+		var released = Rig.position;
+		for (int i = 0; i < 3 && Rig.position == released; i++) Play.Frames(1);
+		var target = Player.transform.position + Behind;
+		Assert.Equal(0.9f, Vector3.Distance(Rig.position, target) / Vector3.Distance(released, target), 2);
 		Play.Frames(200);
-		Assert.False(Rig.GetComponent<PlayerCameraRig>().hijackedForCinematic);
 		Near(Behind, RigOffset);
 	}
 
