@@ -61,8 +61,8 @@ static class BossLevel
 		var crownButton = PillarLevel.Button<CrownButton>("Crown Button", e, new Vector3(0.7f, 0.1f, 0));
 		var kingButton = PillarLevel.Button<ControlButton>("King Button", e, new Vector3(-0.7f, 0.1f, 0));
 		Set(Set(elevator, "controlButtons", new ControlButton[] { crownButton, kingButton }), "endPoint", Make("King Elevator Top", null, new Vector3(4, 4, 4)).transform);
-		// Low over the floor, so the crown enters it only as it lands on its button.
-		var king = Box("King Trigger", e, new Vector3(0, 0.5f, 0), new Vector3(3, 1, 3), true).AddComponent<KingOfElevatorsTrigger>();
+		// Low over the floor, so the crown enters it only as it lands on its button: its top is level with the button's.
+		var king = Box("King Trigger", e, new Vector3(0, 0.15f, 0), new Vector3(3, 0.4f, 3), true).AddComponent<KingOfElevatorsTrigger>();
 		var safety = new[] { Box("Safety Front", e, new Vector3(0, 1, 1.5f), new Vector3(3, 2, 0.1f)).GetComponent<BoxCollider>(),
 			Box("Safety Back", e, new Vector3(0, 1, -1.5f), new Vector3(3, 2, 0.1f)).GetComponent<BoxCollider>() };
 		safety[0].enabled = safety[1].enabled = false;

@@ -43,10 +43,12 @@ static class EnemiesLevel
 		Set(lift.AddComponent<ElevatorNavMeshController>(), "elevatorBlockerVolumes", new[] {
 			Make("Blocker1", platform.transform, new Vector3(2.5f, 1, 0), typeof(NavMeshObstacle)).GetComponent<NavMeshObstacle>(),
 			Make("Blocker2", platform.transform, new Vector3(-2.5f, 1, 0), typeof(NavMeshObstacle)).GetComponent<NavMeshObstacle>() });
-		// The riders patrol the platform's top, where they walk once it has risen.
+		// The riders patrol the platform's top: their waypoints ride up with it.
 		var left = Quaternion.Euler(0, -90, 0);
-		Prefabs.Enemy("Enemy4", new Vector3(-9, 1, -1), new Vector3(-10.5f, 4, -1), new Vector3(-7.5f, 4, -1)).gameObject.transform.rotation = left;
-		Prefabs.Enemy("Enemy5", new Vector3(-9, 1, 1), new Vector3(-7.5f, 4, 1), new Vector3(-10.5f, 4, 1)).gameObject.transform.rotation = left;
+		Prefabs.Enemy("Enemy4", new Vector3(-9, 1, -1), new Vector3(-10.5f, 1, -1), new Vector3(-7.5f, 1, -1)).gameObject.transform.rotation = left;
+		Prefabs.Enemy("Enemy5", new Vector3(-9, 1, 1), new Vector3(-7.5f, 1, 1), new Vector3(-10.5f, 1, 1)).gameObject.transform.rotation = left;
+		foreach (var rider in new[] { "Enemy4", "Enemy5" })
+			for (int i = 0; i < 2; i++) GameObject.Find(rider + " waypoint " + i).transform.parent = platform.transform;
 	}
 
 	static ControlButton Button(string name, Vector3 position, bool corpses)

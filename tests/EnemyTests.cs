@@ -135,17 +135,20 @@ public class EnemyTests
 		Assert.Equal(4, Play.Find("Enemy5").transform.position.y, 1);
 	}
 
-	// The riders' agents come back afresh after the ride, so they walk their patrol at the top.
+	// Riders that patrolled before a late ride stay aboard, ride with their agents off, then walk at the top.
 	[Fact]
 	public void RidersWalkTheirPatrolAtThePlatformTop()
 	{
 		Play.Level(2);
-		RollAndStop(KeyCode.A);
+		var rider = Play.Find("Enemy4").transform;
+		Play.Frames(30, KeyCode.A);
+		Play.Frames(220);
+		Assert.True(rider.position.x < -9.9f, rider.position.ToString());
 		Play.Frames(20, KeyCode.Mouse0);
-		Play.Frames(200);
-		Vector3 left = Play.Find("Enemy4").transform.position, right = Play.Find("Enemy5").transform.position;
-		Assert.True(left.x < -9.9f && right.x > -8.1f, left + " " + right);
-		Assert.Equal(4, left.y, 1);
+		Assert.False(rider.GetComponent<NavMeshAgent>().enabled);
+		Play.Frames(300);
+		Assert.True(rider.position.x > -8.1f, rider.position.ToString());
+		Assert.Equal(4, rider.position.y, 1);
 	}
 
 	// The enemy state machine

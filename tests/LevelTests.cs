@@ -130,10 +130,11 @@ public class LevelTests
 		Play.Level(4);
 		var crown = Play.Find("Boss Crown").transform;
 		BeatBoss();
-		Play.Frames(40, KeyCode.D);
+		Play.Frames(50, KeyCode.D);
+		Play.Frames(15);
+		Play.Frames(30, KeyCode.Mouse0);
 		var button = Play.Find("Crown Button").transform;
-		Assert.True(Until(() => crown.parent == button, 400));
-		Play.Frames(60, KeyCode.Mouse0);
+		Assert.True(Until(() => crown.parent == button, 400), crown.position.ToString());
 		Assert.True(Until(() => Play.Get<MovablePlatform>("King Elevator").finishedMoving, 200));
 		Assert.Equal(button, crown.parent);
 	}
