@@ -33,7 +33,8 @@ static class BossLevel
 		sight.FOV.radius = 10;
 		sight.viewAngle = 120;
 		sight.range = 4;
-		var proxi = Make("Boss Proxi Sensor", boss, Vector3.zero, typeof(SphereCollider), typeof(BossProxiSensor)).GetComponent<BossProxiSensor>();
+		var proxi = Make("Boss Proxi Sensor", boss, Vector3.zero, typeof(SphereCollider), typeof(Rigidbody), typeof(BossProxiSensor)).GetComponent<BossProxiSensor>();
+		proxi.GetComponent<Rigidbody>().isKinematic = true;
 		proxi.GetComponent<SphereCollider>().isTrigger = true;
 		proxi.gameObject.layer = Levels.Sensor;
 		proxi.backRange = 2.6f;

@@ -32,7 +32,9 @@ static partial class Prefabs
 		sight.hittable = ~0;
 
 		var back = Box(name + " back", t, new Vector3(0, 0, -0.8f), new Vector3(1, 1, 0.6f), true);
-		var prox = Make(name + " proximity", t, Vector3.zero, typeof(SphereCollider), typeof(CubeEnemyProximitySensorRevised));
+		// Its own kinematic body keeps its trigger messages from the sight on the root.
+		var prox = Make(name + " proximity", t, Vector3.zero, typeof(SphereCollider), typeof(Rigidbody), typeof(CubeEnemyProximitySensorRevised));
+		prox.GetComponent<Rigidbody>().isKinematic = true;
 		prox.GetComponent<SphereCollider>().isTrigger = true;
 		prox.layer = Levels.Sensor;
 		prox.GetComponent<SphereCollider>().radius = 3;

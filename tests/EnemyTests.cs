@@ -228,8 +228,8 @@ public class EnemyTests
 		var guard = Enemy("Guard Left");
 		Play.Frames(520);
 		Assert.Equal(State.searching, guard.state);
-		Play.Frames(60, KeyCode.S);
-		Play.Frames(120);
+		Play.Frames(110, KeyCode.S);
+		for (int i = 0; i < 400 && !PlayerManager.instance.playerDeathAnim; i++) Play.Frames(1);
 		Assert.Equal(State.chase, guard.state);
 		Assert.True(PlayerManager.instance.playerDeathAnim);
 		Play.Frames(130);
@@ -251,6 +251,26 @@ public class EnemyTests
 		Assert.True(sight.seen);
 		Assert.False(sight.alert);
 		Play.Frames(60);
+		Assert.True(sight.alert);
+	}
+
+	// Only the FOV feeds the sight: inside the proximity sphere it counts one step a step, and leaving that sphere keeps the alert.
+	[Fact]
+	public void SightHearsItsFOVAndNotTheProximitySphere()
+	{
+		Play.Level(2);
+		var sight = Enemy("Enemy1").sight;
+		Enemy("Enemy1").startScript = false;
+		sight.range = 0;
+		var player = PlayerManager.instance.transform;
+		player.position = new Vector3(0, 0.5f, 6);
+		Play.Frames(70);
+		Assert.True(sight.seen);
+		Assert.False(sight.alert);
+		Play.Frames(10);
+		Assert.True(sight.alert);
+		player.position = new Vector3(0, 0.5f, 4.5f);
+		Play.Frames(10);
 		Assert.True(sight.alert);
 	}
 
