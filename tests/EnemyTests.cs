@@ -229,7 +229,7 @@ public class EnemyTests
 		Play.Frames(520);
 		Assert.Equal(State.searching, guard.state);
 		Play.Frames(110, KeyCode.S);
-		for (int i = 0; i < 400 && !PlayerManager.instance.playerDeathAnim; i++) Play.Frames(1);
+		Play.Until(() => PlayerManager.instance.playerDeathAnim, 400);
 		Assert.Equal(State.chase, guard.state);
 		Assert.True(PlayerManager.instance.playerDeathAnim);
 		Play.Frames(130);

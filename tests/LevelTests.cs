@@ -1,23 +1,12 @@
-using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Play;
 using S = CubeEnemyAIRevised.states;
 
 // Levels 3 to 5: the glow pillar, the bridge, the boss, its crown and the ending cinematic.
 public class LevelTests
 {
-	// Runs frames until the condition holds; false when it never does within max frames.
-	static bool Until(Func<bool> condition, int max)
-	{
-		for (int i = 0; i < max; i++)
-		{
-			if (condition()) return true;
-			Play.Frames(1);
-		}
-		return condition();
-	}
-
 	static bool Saved(string key) => SaveManager.instance.LoadSavePropertyValue(key);
 
 	static void PressPillarButton()

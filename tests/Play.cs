@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using UnityEngine;
 
@@ -13,6 +14,17 @@ static class Play
 		Input.SetFrameInput(held, x, y);
 		for (int i = 0; i < n; i++) EngineHost.Frame();
 		Input.SetFrameInput(new KeyCode[0], 0, 0);
+	}
+
+	// Runs frames until the condition holds; false when it never does within max frames.
+	public static bool Until(Func<bool> condition, int max)
+	{
+		for (int i = 0; i < max; i++)
+		{
+			if (condition()) return true;
+			Frames(1);
+		}
+		return condition();
 	}
 
 	// Collects what the stand-in prints (logs, sounds, level loads) from now on.

@@ -190,9 +190,9 @@ public class PlayerTests
 		Play.Frames(15);
 		Assert.True(Play.Get<Camera>("Cinematic Camera").enabled);
 		Assert.False(Play.Get<Camera>("Main Camera").enabled);
-		for (int i = 0; i < 200 && Rig.GetComponent<PlayerCameraRig>().hijackedForCinematic; i++) Play.Frames(1);
+		Play.Until(() => !Rig.GetComponent<PlayerCameraRig>().hijackedForCinematic, 200);
 		var released = Rig.position;
-		for (int i = 0; i < 3 && Rig.position == released; i++) Play.Frames(1);
+		Play.Until(() => Rig.position != released, 3);
 		var target = Player.transform.position + Behind;
 		Assert.Equal(0.9f, Vector3.Distance(Rig.position, target) / Vector3.Distance(released, target), 2);
 		Play.Frames(200);
@@ -205,7 +205,7 @@ public class PlayerTests
 		Play.Level(1);
 		var rig = Rig.GetComponent<PlayerCameraRig>();
 		Play.Frames(130, KeyCode.W);
-		for (int i = 0; i < 200 && rig.hijackedForCinematic; i++) Play.Frames(1);
+		Play.Until(() => !rig.hijackedForCinematic, 200);
 		var released = Rig.rotation;
 		Play.Frames(30);
 		Assert.True(Quaternion.Angle(released, Rig.rotation) > 20, "turned " + Quaternion.Angle(released, Rig.rotation));
