@@ -205,6 +205,12 @@ public class ControlButton : MonoBehaviour
     /// </summary>
     private void OnTriggerStay(Collider other)
     {
+        // A corpse still on the button takes over once the tracked one has left.
+        if (cubeEnemy == null && other.gameObject.CompareTag("CubeCorpse"))
+        {
+            cubeEnemy = other.gameObject.GetComponentInParent<CubeEnemyAIRevised>();
+        }
+
         if (other.gameObject == PlayerManager.instance.gameObject)
         {
             playerOnButton = true;
@@ -260,19 +266,23 @@ public class ControlButton : MonoBehaviour
     }
 
     /// <summary>
-    /// Any collider leaving clears both flags, even if another is still inside. OnTriggerStay sets
-    /// them again on the next physics step for whatever remains.
+    /// Any collider leaving clears onButton, even if another is still inside. OnTriggerStay sets it
+    /// again on the next physics step for whatever remains. Only the player leaving clears
+    /// playerOnButton.
     /// </summary>
     private void OnTriggerExit(Collider other)
     {
         onButton = false;
-        playerOnButton = false;
+        if (other.gameObject == PlayerManager.instance.gameObject)
+        {
+            playerOnButton = false;
+        }
 
         if (other.gameObject.CompareTag("CubeCorpse"))
         {
             cubeOnButton = false;
             // cubeEnemy is cleared only when the leaving corpse is the tracked one.
-            if (other.gameObject.GetComponent<CubeEnemyAIRevised>() == cubeEnemy)
+            if (other.gameObject.GetComponentInParent<CubeEnemyAIRevised>() == cubeEnemy)
             {
                 //if the enemy has moved off the button, null the script
                 cubeEnemy = null;

@@ -14,12 +14,11 @@ public class CubeEnemyBackHitRevised : MonoBehaviour
   }
 
    /// <summary>
-   /// Fires for any collider entering the back trigger, not only the player. Exit clears the flag
-   /// for any collider too.
+   /// Only the player entering the back trigger sets the flag, and only the player leaving clears it.
    /// </summary>
    void OnTriggerEnter(Collider other)
   {
-    if (enemy.cubeDead == false && PlayerManager.instance.shape != PlayerManager.PlayerShape.cube && !PlayerManager.instance.playerDeathAnim)
+    if (other.gameObject == PlayerManager.instance.gameObject && enemy.cubeDead == false && PlayerManager.instance.shape != PlayerManager.PlayerShape.cube && !PlayerManager.instance.playerDeathAnim)
     {
       enemy.backHit = true;
     }
@@ -41,6 +40,9 @@ public class CubeEnemyBackHitRevised : MonoBehaviour
 
   void OnTriggerExit(Collider other)
   {
-    enemy.backHit = false;
+    if (other.gameObject == PlayerManager.instance.gameObject)
+    {
+      enemy.backHit = false;
+    }
   }
 }

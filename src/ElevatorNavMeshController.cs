@@ -80,6 +80,12 @@ public class ElevatorNavMeshController : MonoBehaviour
             if (!enemiesOnElevatorList.Contains(enemy))
             {
                 enemiesOnElevatorList.Add(enemy);
+                // The list is still empty in Awake, so an enemy resting on the elevator is switched
+                // to physics here, as it enters before the platform has ridden.
+                if (enemyRestsOnElevator && !elevator.finishedMoving)
+                {
+                    ToggleNavMeshAgents(false);
+                }
             }
         }
     }

@@ -133,6 +133,13 @@ public class EnemyTests
 		Assert.True(nav.enabled);
 		Assert.True(Play.Get<Rigidbody>("Enemy5").isKinematic);
 		Assert.Equal(4, Play.Find("Enemy5").transform.position.y, 1);
+
+		// Riders set to rest on the elevator switch to physics as soon as they are aboard.
+		Play.Level(2);
+		Build.Set(Play.Get<ElevatorNavMeshController>("Platform aboard"), "enemyRestsOnElevator", true);
+		Play.Frames(2);
+		Assert.False(Play.Get<NavMeshAgent>("Enemy4").enabled);
+		Assert.False(Play.Get<Rigidbody>("Enemy5").isKinematic);
 	}
 
 	// Riders that patrolled before a late ride stay aboard, ride with their agents off, then walk at the top.
@@ -211,12 +218,16 @@ public class EnemyTests
 	}
 
 	[Fact]
-	public void BackTriggersAreNotHeldByOtherTriggers()
+	public void BackTriggersAreHeldOnlyByThePlayer()
 	{
 		Play.Level(2);
 		Play.Frames(2);
 		Assert.False(Enemy("Enemy4").backHit);
 		Assert.False(Enemy("Enemy5").backHit);
+		// Another enemy standing behind Enemy1 gives it no back hit.
+		Play.Find("Enemy2").transform.position = new Vector3(0, 0.5f, 10.5f);
+		Play.Frames(2);
+		Assert.False(Enemy("Enemy1").backHit);
 	}
 
 	// Level 4: the guards the boss calls search, then chase a sphere player that rolls away and catch it.
@@ -292,6 +303,17 @@ public class EnemyTests
 		KillEnemy3();
 		Assert.True(Play.Get<ControlButton>("Button2").onButton);
 		Assert.Equal(-8.75f, Play.Find("Enemy3").transform.position.z, 0.31f);
+		// A second corpse comes and goes: the first still holds the button, and the one gone isn't pulled back.
+		var second = Enemy("Enemy2");
+		second.cubeDead = true;
+		second.tag = "CubeCorpse";
+		Play.Frames(40);
+		second.transform.position = new Vector3(0.95f, 0.5f, -7.8f);
+		Play.Frames(5);
+		second.transform.position = new Vector3(5, 0.5f, -5);
+		Play.Frames(60);
+		Assert.True(Play.Get<ControlButton>("Button2").onButton);
+		Assert.Equal(5, second.transform.position.x, 0.1f);
 		Play.Level(2);
 		Play.Get<ControlButton>("Button2").allowEnemyCorpseActivation = false;
 		KillEnemy3();
