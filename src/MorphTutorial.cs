@@ -368,9 +368,9 @@ public class MorphTutorial : MorphShape
             // is drawn on that index.
             skinnedMeshRenderer.SetBlendShapeWeight(lastJiggleRoutine, cubeMorphProgress);
 
-            // slowMorphSpeed is truncated to an int, so a speed below 1 never lowers the progress
-            // and the loop never ends.
-            cubeMorphProgress -= (int)slowMorphSpeed;
+            // slowMorphSpeed is truncated to an int, and at least 1 is taken each frame so a speed
+            // below 1 still ends the loop.
+            cubeMorphProgress -= Mathf.Max(1, (int)slowMorphSpeed);
 
             yield return null;
         }
@@ -525,7 +525,8 @@ public class MorphTutorial : MorphShape
     {
         if (mousePressed == true)
         {
-            yield return new WaitUntil(() => mousePressed == false);
+            // HoldTimeCheck, which cleared the flag, has ended, so the wait is on the button itself.
+            yield return new WaitUntil(() => !Input.GetMouseButton(BeepUtility.MouseButton_Left));
         }
 
         StartCoroutine(ReturnToSphereAfterLearning());

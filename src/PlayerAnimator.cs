@@ -31,7 +31,7 @@ public class PlayerAnimator : MonoBehaviour
     [Range(2, 8)]
     public float blinkFrequencyMax = 6f;
 
-    private float randomBlinkInterval;
+    private float randomBlinkInterval = -1;
     private bool eyeClosed;
     private bool blinking;
     #endregion
@@ -232,6 +232,9 @@ public class PlayerAnimator : MonoBehaviour
             yield return null;
         }
 
+        // A loop that never ran waits a frame too, so the handle is cleared only after its starter
+        // has stored it.
+        yield return null;
         beepSoundRoutine = null; //Just in case
     }
     #endregion
@@ -282,6 +285,12 @@ public class PlayerAnimator : MonoBehaviour
                 {
                     StopCoroutine(beepSoundRoutine);
                     beepSoundRoutine = null;
+
+                    // Stopped mid-chirp, the routine can no longer hide the indicator itself.
+                    if (beepIndicator != null)
+                    {
+                        beepIndicator.enabled = false;
+                    }
                 }
 
                 StartCoroutine(Crying());

@@ -64,28 +64,28 @@ public class PlayerIdleAnimation : MonoBehaviour
 
         float randomkx = Random.value;
 
-        // Two random values choose one of four offsets: plus or minus 30 on the x or y component.
+        // Two random values choose one of four looks: 30 degrees up, down, left or right of the
+        // starting rotation.
         if (randomky <= 0.5f)
         {
             if (randomkx <= 0.5f)
             {
-                // These change raw quaternion components, not angles in degrees.
-                randomRotation.x = randomRotation.x + 30.0f;
+                randomRotation = defaultRotation * Quaternion.Euler(30.0f, 0, 0);
             }
             else
             {
-                randomRotation.x = randomRotation.x - 30.0f;
+                randomRotation = defaultRotation * Quaternion.Euler(-30.0f, 0, 0);
             }
         }
         else
         {
             if (randomkx <= 0.5f)
             {
-                randomRotation.y = randomRotation.y + 30.0f;
+                randomRotation = defaultRotation * Quaternion.Euler(0, 30.0f, 0);
             }
             else
             {
-                randomRotation.y = randomRotation.y - 30.0f;
+                randomRotation = defaultRotation * Quaternion.Euler(0, -30.0f, 0);
             }
         }
 

@@ -85,8 +85,9 @@ public class PlayerTests
 	public void J18_PlayerRollsAndLooksAroundWhenIdle()
 	{
 		Play.Level(0);
-		Play.Frames(200);
-		Assert.True(Quaternion.Angle(Quaternion.identity, Player.transform.rotation) > 1);
+		Play.Frames(1500);
+		// The look turns steadily toward 30 degrees off the start, and no further.
+		Assert.InRange(Quaternion.Angle(Quaternion.identity, Player.transform.rotation), 10, 30);
 		float z = Player.transform.position.z;
 		Play.Frames(30, KeyCode.W);
 		Assert.True(Player.transform.position.z > z + 0.5f);
