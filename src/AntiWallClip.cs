@@ -120,10 +120,10 @@ public class AntiWallClip : MonoBehaviour
             else
             {
                 // Very close to the player the near plane shrinks. For example, a distance of 0.9
-                // gives 0.4904.
+                // gives 0.4904. It stays at least 0.01, as a near plane must be above zero.
                 if (dist < 1)
                 {
-                    cam.nearClipPlane = dist - 0.4096f;
+                    cam.nearClipPlane = Mathf.Max(dist - 0.4096f, 0.01f);
                 }
                 else
                 {

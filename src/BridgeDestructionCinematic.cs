@@ -100,6 +100,12 @@ public class BridgeDestructionCinematic : MonoBehaviour
 
         yield return new WaitForSeconds(bridgeShakeSoundLength);
 
+        // The sound is optional, so without one there is nothing to fade.
+        if (!bridgeShakeSound)
+        {
+            yield break;
+        }
+
         // Volume drops 1 per second, so a full-volume sound fades out in about a second.
         while (bridgeShakeSound.volume > 0.0f)
         {

@@ -44,9 +44,12 @@ public class ChangeTransparency : MonoBehaviour
      }
      private void OnTriggerExit(Collider other)
      {
-          // Any collider leaving the trigger restores alpha 1 and clears the flag.
-          targetMat.material.color = new Color(defaultColour.r, defaultColour.g, defaultColour.b, 1);
+          // Only the player leaving the trigger restores alpha 1 and clears the flag.
+          if (other.gameObject == player)
+          {
+               targetMat.material.color = new Color(defaultColour.r, defaultColour.g, defaultColour.b, 1);
 
-          collide = false;
+               collide = false;
+          }
      }
 }

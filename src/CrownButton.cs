@@ -62,7 +62,7 @@ public class CrownButton : ControlButton
         {
             onButton = true;
             buttonSurfacePosition = new Vector3(transform.position.x, bossCrown.transform.position.y, transform.position.z);
-            Vector3.MoveTowards(bossCrown.transform.localPosition, buttonSurfacePosition, Time.deltaTime*1.8f);
+            bossCrown.transform.position = Vector3.MoveTowards(bossCrown.transform.position, buttonSurfacePosition, Time.deltaTime*1.8f);
 
             // Distance is measured at the crown's own height, so only horizontal closeness counts.
             if (Vector3.Distance(bossCrown.transform.position, buttonSurfacePosition) < 1f)

@@ -75,13 +75,13 @@ public class CubeEnemyAIRevised : MonoBehaviour
   }
   void Start()
   {
-    // With no patrol waypoints, one is made at the enemy's own position and then unparented, so it
-    // stays put when the enemy moves. Patrol then walks back to this spot.
+    // With no patrol waypoints, one is made at the enemy's own position, unparented, so it stays
+    // put when the enemy moves. Patrol then walks back to this spot.
     if (patrolWaypoints.Length == 0)
     {
       patrolWaypoints = new Transform[1];
-      GameObject target1 = Instantiate(new GameObject(), transform);
-      target1.transform.parent = null;
+      GameObject target1 = new GameObject();
+      target1.transform.position = transform.position;
       patrolWaypoints[0] = target1.transform;
     }
   }

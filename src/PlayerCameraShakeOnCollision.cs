@@ -48,10 +48,10 @@ public class PlayerCameraShakeOnCollision : MonoBehaviour
 				{
 					enemy.backCollider.killed();
 					// The body is made dynamic first, because forces have no effect on a kinematic
-					// Rigidbody.
+					// Rigidbody. The explosion is centred on the player, so it pushes the enemy away.
 					enemy.rb.isKinematic = false;
 					enemy.rb.useGravity = true;
-					enemy.rb.AddExplosionForce(-explosivePushForce, enemy.transform.position, explosionRadius, upwardsTrajectory, explosionMode);
+					enemy.rb.AddExplosionForce(explosivePushForce, transform.position, explosionRadius, upwardsTrajectory, explosionMode);
 					PlayerCameraRig.instance.cameraTransformShaker.AddShakeEvent(
 						data.amplitude * impactMagnitude, data.frequency, data.duration,
 						data.blendOverLifetime, data.target);

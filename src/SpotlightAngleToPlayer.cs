@@ -28,7 +28,7 @@ public class SpotlightAngleToPlayer : MonoBehaviour
 		// Pitch is 90 minus the angle between (light − player) and up. A player straight below
 		// gives 90, and a player level with the light gives 0.
 		transform.localRotation = Quaternion.Lerp(transform.localRotation,
-			Quaternion.Euler(new Vector3(90 - Vector3.Angle(transform.position - PlayerManager.instance.transform.position, Vector3.up), -180, 0)), Time.fixedDeltaTime * 3);
+			Quaternion.Euler(new Vector3(90 - Vector3.Angle(transform.position - PlayerManager.instance.transform.position, Vector3.up), -180, 0)), Time.deltaTime * 3);
 
 		// Platformer Morph Lock On Boss Sight
 		if (bossSight.seen)
@@ -37,9 +37,10 @@ public class SpotlightAngleToPlayer : MonoBehaviour
 			directionOfPlayer = PlayerManager.instance.transform.position - transform.position;
 			angleToPlayer = Vector3.Angle(directionOfPlayer, transform.forward);
 
-			// Morphing locks only while the boss sees the player and the player is within
-			// spotAngle of the light's forward. Otherwise lockMorphing is cleared every frame.
-			if (angleToPlayer <= spotLight.spotAngle)
+			// Morphing locks only while the boss sees the player and the player is within half
+			// the spotAngle, the lit cone, of the light's forward. Otherwise lockMorphing is
+			// cleared every frame.
+			if (angleToPlayer <= spotLight.spotAngle / 2)
 			{
 				PlayerManager.instance.lockMorphing = true;
 			}

@@ -167,6 +167,8 @@ public class bossCrownScript : MonoBehaviour
 	public void Freeze()
 	{
 		gameObject.isStatic = true;
+		// isStatic does not stop a moving object at run time, so the agent is turned off.
+		navAgent.enabled = false;
 		// Disabling the script does not stop coroutines it has already started.
 		this.enabled = false;
 	}
