@@ -24,7 +24,7 @@ public class BossEnemyAI : MonoBehaviour
 	private CubeSightRevised sight;
 
 	public CubeEnemyAIRevised.states state;
-	private Vector3 goalAngle;
+	private Vector3 lookTarget;
 	private Vector3[] lookWaypoints;
 	private int lookWaypointsIndex;
 	private Vector3 lastSpotted;
@@ -105,8 +105,8 @@ public class BossEnemyAI : MonoBehaviour
 		}
 		else if (state == CubeEnemyAIRevised.states.chase)
 		{
-			// goalAngle holds a world point here. rotate180 turns toward it.
-			goalAngle = PlayerManager.instance.transform.position;
+			// rotate180 turns toward the player's position.
+			lookTarget = PlayerManager.instance.transform.position;
 			lastSpotted = PlayerManager.instance.transform.position;
 			rotate180();
 		}
@@ -120,16 +120,16 @@ public class BossEnemyAI : MonoBehaviour
 
 			Destroy(feetCollider);
 
-			CubeSightRevised tempsight = gameObject.AddComponent<CubeSightRevised>();
+			CubeSightRevised groundSight = gameObject.AddComponent<CubeSightRevised>();
 			// FOV and hittable are copied before the old sight is destroyed. Destroy takes effect
 			// at the end of the frame.
-			tempsight.FOV = sight.FOV;
-			tempsight.hittable = sight.hittable;
+			groundSight.FOV = sight.FOV;
+			groundSight.hittable = sight.hittable;
 			Destroy(sight);
-			tempsight.range = 10;
+			groundSight.range = 10;
 
 			groundScript.enabled = true;
-			groundScript.sight = tempsight;
+			groundScript.sight = groundSight;
 
 			Destroy(this);
 		}
@@ -147,7 +147,7 @@ public class BossEnemyAI : MonoBehaviour
 				// After index 3 the index wraps back to 0.
 				if (lookWaypoints.Length != 0)
 				{
-					goalAngle = lookWaypoints[lookWaypointsIndex];
+					lookTarget = lookWaypoints[lookWaypointsIndex];
 					lookWaypointsIndex++;
 					if (lookWaypointsIndex >= lookWaypoints.Length)
 					{
@@ -160,7 +160,7 @@ public class BossEnemyAI : MonoBehaviour
 
 	private void rotate180()
 	{
-		Vector3 newTargetDir = (goalAngle - transform.position).normalized;
+		Vector3 newTargetDir = (lookTarget - transform.position).normalized;
 
 		Quaternion rot = Quaternion.LookRotation(new Vector3(newTargetDir.x, transform.position.y, newTargetDir.z));
 

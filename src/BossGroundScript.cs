@@ -40,14 +40,14 @@ public class BossGroundScript : CubeEnemyAIRevised
 
 	//Returns the waypoints closest to the boss, skipping the current one
 	//and, unless chasing, the ones it just came from
-	private Transform[] findCloses3Transform()
+	private Transform[] findClosestWaypoints()
 	{
-		Transform[] arrayToSort = new Transform[samplesize];
+		Transform[] closest = new Transform[samplesize];
 		// Each pass keeps the nearest waypoint not taken by an earlier slot, so the result runs
 		// nearest first.
 		for (int i = 0; i < samplesize; i++)
 		{
-			Transform array = null;
+			Transform nearest = null;
 			foreach (Transform t in patrolWaypoints)
 			{
 				if (!t.Equals(currentControlPoint))
@@ -58,61 +58,61 @@ public class BossGroundScript : CubeEnemyAIRevised
 						!t.Equals(previousControlPoint2)) ||
 						state == states.chase)
 					{
-						if (array == null)
+						if (nearest == null)
 						{
-							bool approved = false;
+							bool alreadyPicked = false;
 							// A waypoint already placed in an earlier slot is skipped, which keeps
 							// the picks distinct.
-							for (int j = 0; j < i && !approved; j++)
+							for (int j = 0; j < i && !alreadyPicked; j++)
 							{
-								if (arrayToSort[j].Equals(t))
+								if (closest[j].Equals(t))
 								{
-									approved = true;
+									alreadyPicked = true;
 								}
 							}
-							if (!approved)
+							if (!alreadyPicked)
 							{
-								array = t;
+								nearest = t;
 							}
 						}
 						else if (Vector3.Distance(t.position, transform.position) < 
-							Vector3.Distance(array.position, transform.position))
+							Vector3.Distance(nearest.position, transform.position))
 						{
-							bool approved = false;
-							for (int j = 0; j < i && !approved; j++)
+							bool alreadyPicked = false;
+							for (int j = 0; j < i && !alreadyPicked; j++)
 							{
-								if (arrayToSort[j].Equals(t))
+								if (closest[j].Equals(t))
 								{
-									approved = true;
+									alreadyPicked = true;
 								}
 							}
-							if (!approved)
+							if (!alreadyPicked)
 							{
-								array = t;
+								nearest = t;
 							}
 						}
 					}
 				}
 			}
-			arrayToSort[i] = array;
+			closest[i] = nearest;
 		}
-		return arrayToSort;
+		return closest;
 	}
 
 	//we have to give the boss a target each time, this is determined through the number
 	//of targets. Gains the one that is the farthest from the player
 	private Transform furthestFromPlayer(Transform[] nearby)
 	{
-		Transform closest = nearby[0];
+		Transform furthest = nearby[0];
 		for (int j = 1; j < nearby.Length; j++)
 		{
 			if (Vector3.Distance(nearby[j].position, player.transform.position) > 
-				Vector3.Distance(closest.position, player.transform.position))
+				Vector3.Distance(furthest.position, player.transform.position))
 			{
-				closest = nearby[j];
+				furthest = nearby[j];
 			}
 		}
-		return closest;
+		return furthest;
 	}
 
 	//used when the boss patrols, gets random direction
@@ -183,9 +183,9 @@ public class BossGroundScript : CubeEnemyAIRevised
 						run = true;
 						state = states.spin; //spin is used if the player sheds their cube, or if the boss is straying.
 					}
-					if (alertSoundCountroller) {
+					if (alertSoundController) {
 						alertSound.Play ();
-						alertSoundCountroller = false;
+						alertSoundController = false;
 					}
 					changeState ();
 					return;
@@ -195,7 +195,7 @@ public class BossGroundScript : CubeEnemyAIRevised
 				run = false; //boss is not runnign
 				if (timer > idleTimer) {
 					timer = 0;
-					alertSoundCountroller = true; //bosses need to occasioanlly play sound
+					alertSoundController = true; //bosses need to occasioanlly play sound
 					state = states.patrol;
 					changeState ();
 				}
@@ -232,7 +232,7 @@ public class BossGroundScript : CubeEnemyAIRevised
 
 				previousControlPoint2 = previousControlPoint;
 				previousControlPoint = currentControlPoint;
-				currentControlPoint = furthestFromPlayer(findCloses3Transform());
+				currentControlPoint = furthestFromPlayer(findClosestWaypoints());
 				target = currentControlPoint.position;
 				nav.destination = target;
 				nav.stoppingDistance = 0;
@@ -246,7 +246,7 @@ public class BossGroundScript : CubeEnemyAIRevised
 
 				previousControlPoint2 = previousControlPoint;
 				previousControlPoint = currentControlPoint;
-				currentControlPoint = randomDirection(findCloses3Transform());
+				currentControlPoint = randomDirection(findClosestWaypoints());
 				target = currentControlPoint.position;
 				nav.destination = target;
 				nav.speed = walkSpeed;

@@ -46,10 +46,10 @@ public class CubeEnemyAIRevised : MonoBehaviour
   protected int timer = 0;
   [HideInInspector] public CubeSightRevised sight;
   protected GameObject player;
-  private Vector3 goalAngle;
+  private Vector3 lookTarget;
   public float rotationSpeed;
   private int lookWaypointsIndex;
-  protected bool alertSoundCountroller = true;
+  protected bool alertSoundController = true;
   protected bool questionMarkSoundController = true;
 
   public enum states
@@ -80,9 +80,9 @@ public class CubeEnemyAIRevised : MonoBehaviour
     if (patrolWaypoints.Length == 0)
     {
       patrolWaypoints = new Transform[1];
-      GameObject target1 = new GameObject();
-      target1.transform.position = transform.position;
-      patrolWaypoints[0] = target1.transform;
+      GameObject waypoint = new GameObject();
+      waypoint.transform.position = transform.position;
+      patrolWaypoints[0] = waypoint.transform;
     }
   }
 
@@ -114,10 +114,10 @@ public class CubeEnemyAIRevised : MonoBehaviour
         state = states.chase;
         // The alert sound plays once per chase. It is re-armed only when the alert timer expires
         // back into patrol.
-        if (alertSoundCountroller == true)
+        if (alertSoundController == true)
         {
           alertSound.Play();
-          alertSoundCountroller = false;
+          alertSoundController = false;
         }
 
         sightingSprite.sprite = exclamationMark;
@@ -166,7 +166,7 @@ public class CubeEnemyAIRevised : MonoBehaviour
               patrolnum = (patrolWaypoints.Length - 1);
             }
           }
-          alertSoundCountroller = true;
+          alertSoundController = true;
           timer = 0;
           state = states.patrol;
           changeState();
@@ -271,9 +271,9 @@ public class CubeEnemyAIRevised : MonoBehaviour
             sightingSprite.enabled = false;
             if (lookWaypoints.Length > 0)
             {
-              // Look waypoints are used in order and cycle. goalAngle stores a position that
+              // Look waypoints are used in order and cycle. lookTarget stores a position that
               // rotate180 turns to face. With none set, it keeps its previous value.
-              goalAngle = lookWaypoints[lookWaypointsIndex].position;
+              lookTarget = lookWaypoints[lookWaypointsIndex].position;
               lookWaypointsIndex++;
               if (lookWaypointsIndex >= lookWaypoints.Length)
               {
@@ -295,7 +295,7 @@ public class CubeEnemyAIRevised : MonoBehaviour
 
   private void rotate180()
   {
-    var rotation = Quaternion.LookRotation((goalAngle - transform.position).normalized);
+    var rotation = Quaternion.LookRotation((lookTarget - transform.position).normalized);
     // Slerp by deltaTime * rotationSpeed only eases toward the goal. The frame limit in Update is
     // what ends the turn.
     transform.rotation = Quaternion.Slerp(transform.rotation, rotation, Time.deltaTime * rotationSpeed);
@@ -303,8 +303,8 @@ public class CubeEnemyAIRevised : MonoBehaviour
 
   private void lookAtLastPosition()
   {
-    var goalAngle = target - transform.position;
-    var rotation = Quaternion.LookRotation((goalAngle).normalized);
+    var direction = target - transform.position;
+    var rotation = Quaternion.LookRotation((direction).normalized);
     transform.rotation = Quaternion.Slerp(transform.rotation, rotation, Time.deltaTime * rotationSpeed);
   }
 
@@ -312,7 +312,7 @@ public class CubeEnemyAIRevised : MonoBehaviour
   {
     yield return BeepUtility.Wait_Two;
 
-    DirectorAIScript.instance.alertNearby(goalAngle);
+    DirectorAIScript.instance.alertNearby(lookTarget);
   }
 
   public void alertTo(Vector3 pos)

@@ -87,24 +87,24 @@ public class CubeEnemyCorpseCollision : MonoBehaviour
   IEnumerator Roll()
   {
     canStartRolling = false;
-    float rollDecimal = 0;
+    float rollTime = 0;
     float rollAngle = 90;
-    float p = transform.localScale.x / 2;
-    Vector3 pointAround = transform.position - (Vector3.up * p) + collisionDirection * p;
+    float halfSize = transform.localScale.x / 2;
+    Vector3 pointAround = transform.position - (Vector3.up * halfSize) + collisionDirection * halfSize;
     Vector3 rollAxis = Vector3.Cross(Vector3.up, collisionDirection);
     Quaternion startRotation = transform.rotation;
     Quaternion endRotation = startRotation * Quaternion.Euler(rollAxis * rollAngle);
     Vector3 endPosition = transform.position + collisionDirection;
     float oldAngle = 0;
 
-    while (rollDecimal < rollDuration)
+    while (rollTime < rollDuration)
     {
       yield return new WaitForEndOfFrame();
-      rollDecimal += Time.deltaTime;
-      float a = (rollDecimal / rollDuration) * rollAngle;
-      float value = (a - oldAngle);
-      oldAngle = a;
-      transform.RotateAround(pointAround, rollAxis, value);
+      rollTime += Time.deltaTime;
+      float angle = (rollTime / rollDuration) * rollAngle;
+      float angleStep = (angle - oldAngle);
+      oldAngle = angle;
+      transform.RotateAround(pointAround, rollAxis, angleStep);
     }
     transform.position = endPosition;
     transform.rotation = endRotation;
