@@ -6,7 +6,7 @@ using UnityEngine;
 public class ChangeTransparency : MonoBehaviour
 {
      public GameObject targetObj;
-     private Renderer targetMat;
+     private Renderer targetRenderer;
      private Color defaultColour;
      private GameObject player;
 
@@ -15,10 +15,10 @@ public class ChangeTransparency : MonoBehaviour
      private void Start()
      {
           player = GameObject.FindGameObjectWithTag("Player");
-          targetMat = targetObj.GetComponent<Renderer>();
+          targetRenderer = targetObj.GetComponent<Renderer>();
           // Reading .material gives this renderer its own material instance, so the fade affects
           // only targetObj.
-          defaultColour = targetMat.material.color;
+          defaultColour = targetRenderer.material.color;
      }
 
      // Update is called once per frame
@@ -26,12 +26,12 @@ public class ChangeTransparency : MonoBehaviour
      {
           if(collide)
           {
-               float val, A = 1, B = 0.3f, time = 100;
+               float alpha, opaque = 1, faded = 0.3f, time = 100;
 
-               // Lerp clamps t to 1, so a t of 100 always yields B: alpha 0.3.
-               val = Mathf.Lerp(A, B, time);
+               // Lerp clamps t to 1, so a t of 100 always yields faded: alpha 0.3.
+               alpha = Mathf.Lerp(opaque, faded, time);
 
-               targetMat.material.color = new Color(defaultColour.r, defaultColour.g, defaultColour.b, val);
+               targetRenderer.material.color = new Color(defaultColour.r, defaultColour.g, defaultColour.b, alpha);
           }
      }
 
@@ -47,7 +47,7 @@ public class ChangeTransparency : MonoBehaviour
           // Only the player leaving the trigger restores alpha 1 and clears the flag.
           if (other.gameObject == player)
           {
-               targetMat.material.color = new Color(defaultColour.r, defaultColour.g, defaultColour.b, 1);
+               targetRenderer.material.color = new Color(defaultColour.r, defaultColour.g, defaultColour.b, 1);
 
                collide = false;
           }

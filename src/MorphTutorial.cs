@@ -8,7 +8,7 @@ using System.Collections;
 /// </summary>
 public class MorphTutorial : MorphShape
 {
-    #region Morpth Tutorial Variables
+    #region Morph Tutorial Variables
     private Coroutine promptRoutine = null;
     private Coroutine spriteRoutine = null;
     private Coroutine fadeRoutine = null;
@@ -31,7 +31,7 @@ public class MorphTutorial : MorphShape
 
     [SerializeField]
     private float slowMorphSpeed;
-    private int lastJiggleRoutine;
+    private int lastJiggleBlendShape;
     
     /// <summary>
     /// CINEMATIC TRIGGERS
@@ -352,7 +352,7 @@ public class MorphTutorial : MorphShape
     private void LearnToMorph()
     {
         //Sets the cube shape matching the speed of the player holding mouse input
-        skinnedMeshRenderer.SetBlendShapeWeight(0, (float)cubeMorphProgress);
+        skinnedMeshRenderer.SetBlendShapeWeight(0, cubeMorphProgress);
 
         // Progress is a percentage of the required hold: with minimumHoldTimer 2 and holdTimer 0.5
         // this gives 25. The weight set above uses the previous frame's value, so the shape lags
@@ -366,7 +366,7 @@ public class MorphTutorial : MorphShape
         {
             // Weight goes to the blend shape of the last jiggle, not shape 0, so the cube progress
             // is drawn on that index.
-            skinnedMeshRenderer.SetBlendShapeWeight(lastJiggleRoutine, cubeMorphProgress);
+            skinnedMeshRenderer.SetBlendShapeWeight(lastJiggleBlendShape, cubeMorphProgress);
 
             // slowMorphSpeed is truncated to an int, and at least 1 is taken each frame so a speed
             // below 1 still ends the loop.
@@ -382,7 +382,7 @@ public class MorphTutorial : MorphShape
     {
         while(tutorialJiggleMorphAmount > 0)
         {
-            skinnedMeshRenderer.SetBlendShapeWeight(lastJiggleRoutine, tutorialJiggleMorphAmount);
+            skinnedMeshRenderer.SetBlendShapeWeight(lastJiggleBlendShape, tutorialJiggleMorphAmount);
 
             tutorialJiggleMorphAmount --;
 
@@ -471,7 +471,7 @@ public class MorphTutorial : MorphShape
 
                 //Sets the cube shape matching how long the player has held the mouse
                 cubeMorphProgress = (int)(100 * holdTimer / minimumHoldTimer);
-                skinnedMeshRenderer.SetBlendShapeWeight(0, (float)cubeMorphProgress);
+                skinnedMeshRenderer.SetBlendShapeWeight(0, cubeMorphProgress);
 
                 //Just visual
                 spritePrompter.promptMask.localScale = new Vector3(1f, holdTimer * 2 / minimumHoldTimer, 1f);

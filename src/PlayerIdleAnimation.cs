@@ -60,15 +60,15 @@ public class PlayerIdleAnimation : MonoBehaviour
     {
         lookAroundTimer = Random.Range(lookAroundMin, lookAroundMax);
 
-        float randomky = Random.value;
+        float randomAxis = Random.value;
 
-        float randomkx = Random.value;
+        float randomSign = Random.value;
 
         // Two random values choose one of four looks: 30 degrees up, down, left or right of the
         // starting rotation.
-        if (randomky <= 0.5f)
+        if (randomAxis <= 0.5f)
         {
-            if (randomkx <= 0.5f)
+            if (randomSign <= 0.5f)
             {
                 randomRotation = defaultRotation * Quaternion.Euler(30.0f, 0, 0);
             }
@@ -79,7 +79,7 @@ public class PlayerIdleAnimation : MonoBehaviour
         }
         else
         {
-            if (randomkx <= 0.5f)
+            if (randomSign <= 0.5f)
             {
                 randomRotation = defaultRotation * Quaternion.Euler(0, 30.0f, 0);
             }

@@ -32,7 +32,7 @@ public class thirdPTestLevel6 : MonoBehaviour
 
 	private void Update()
 	{
-		if (Input.GetMouseButton(1))
+		if (Input.GetMouseButton(BeepUtility.MouseButton_Right))
 		{
 			currentX += Input.GetAxis("Mouse X") * sensitivityX;
 			currentY += Input.GetAxis("Mouse Y") * -1 * sensitivityY;
